@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class LevelInitializer : MonoBehaviour
+{
+
+    public virtual void Initialize()
+    {
+
+    }
+}

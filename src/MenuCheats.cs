@@ -1,0 +1,9 @@
+using K10.UI;
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no behaviour.
+/// </summary>
+public class MenuCheats : MonoBehaviour
+{
+}

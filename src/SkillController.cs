@@ -1,0 +1,13 @@
+using MonoScripts.Utils;
+using UnityEngine;
+
+public class SkillController : MonoBehaviour
+{
+    private void Start()
+    {
+    }
+
+    private void Update()
+    {
+    }
+}
