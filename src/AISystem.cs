@@ -1,6 +1,5 @@
 using FMODUnity;
 using Unity.Entities;
-using Unity.Jobs;
 using UnityEngine;
 using UnityEngine.AI;
 

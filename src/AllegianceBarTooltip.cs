@@ -48,7 +48,7 @@ public class AllegianceBarTooltip : MonoBehaviour
     {
         if (_animationRountine != null)
             StopCoroutine(_animationRountine);
-        _animationRountine = StartCoroutine(AnimationRoutine(value, begginingValue, endValue, operation== EWeaponOperation.Buy ? 3: 0));
+        _animationRountine = StartCoroutine(AnimationRoutine(value, begginingValue, endValue, operation== EWeaponOperation.craft ? 3: 0));
         _valueNumber = value;
         _value.text = value.ToString();
     }

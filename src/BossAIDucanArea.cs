@@ -1,4 +1,3 @@
-using Blitz.NaughtyAttributes;
 using NaughtyAttributes;
 using System;
 using System.Collections.Generic;

@@ -139,7 +139,7 @@ public class BossWeaponsController : WeaponsController
             projectile.transform.parent = null;
             projectile.gameObject.SetActive(true);
 
-            DamageInfo damageInfo = new(CurrentWeapon);
+            DamageInfo damageInfo = new(CurrentWeapon, false, false, false);
             projectile.StartBehaviour(damageInfo, _customShotOrigins[_weaponIndex].position, rotatedShotDirection);
         }
 
@@ -172,7 +172,7 @@ public class BossWeaponsController : WeaponsController
         projectile.transform.parent = null;
         projectile.gameObject.SetActive(true);
 
-        DamageInfo damageInfo = new(CurrentWeapon);
+        DamageInfo damageInfo = new(CurrentWeapon, false, false, false);
         projectile.StartBehaviour(damageInfo, _customShotOrigins[_weaponIndex].position, shotDirection);
 
 

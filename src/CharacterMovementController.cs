@@ -1,4 +1,3 @@
-using BlitzDash;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -84,7 +84,7 @@ public class CharacterSheet : ScriptableObject {
     [SerializeField, ShowIf("IsEnemy")]
     private int _perceptionRadius = 7;
     [SerializeField, ShowIf("IsEnemy")]
-    private Aggression _aggression = null;
+    private Aggression _aggression;
     [SerializeField, ShowIf("IsEnemy")]
     private float _stopDistance = 3;
 

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.SceneManagement;
 using UnityEngine.Tilemaps;
-using K10.GameDevUtilities;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -117,8 +117,6 @@ public static class GlobalStatsManager
             else
                 GenerateNewSaveData();
         }
-
-        _playerSave.OnCurrencyChange.AddListener(CalculatePowerLevel);
     }
 
     #region Storage
@@ -213,6 +211,7 @@ public static class GlobalStatsManager
     {
         _playerSave = JsonUtility.FromJson<PlayerSave>(FileAdapter.ReadHasUTF8(SAVE_PATH));
         _playerSave.OnLoad();
+        _playerSave.OnCurrencyChange.AddListener(CalculatePowerLevel);
 
         CalculatePowerLevel();
         OnChanceRebelOrCurrencies.Invoke();
@@ -481,7 +480,7 @@ public static class GlobalStatsManager
             {
                 if (i + 1 < _playerSave.StagesUnlocked.Count)
                     _playerSave.StagesUnlocked[i + 1] = true;
-                return;
+                break;
             }
         }
 

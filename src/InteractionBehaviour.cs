@@ -1,6 +1,4 @@
 using Frictionless;
-using K10.GameDevUtilities;
-using K10.GameplayKit;
 using UnityEngine;
 using UnityEngine.Events;
 

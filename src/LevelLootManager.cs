@@ -1,5 +1,3 @@
-using BlitzAim;
-using BlitzAim.Defines;
 using System.Collections.Generic;
 using UnityEngine;
 

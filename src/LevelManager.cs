@@ -136,9 +136,9 @@ public class LevelManager : MonoBehaviour
         _deadEnemiesCount++;
         EnemyDefeated.Invoke(enemy);
 
-        // Only Rush and patrols open the portal on kills. In other game modes, this method never
+        // Only story and patrols open the portal on kills. In other game modes, this method never
         // opens it.
-        if (GlobalStatsManager.SelectedStage.GameMode == EGameMode.Rush || GlobalStatsManager.SelectedStage.GameMode == EGameMode.patrols)
+        if (GlobalStatsManager.SelectedStage.GameMode == EGameMode.story || GlobalStatsManager.SelectedStage.GameMode == EGameMode.patrols)
         {
             // The counter was zeroed when this section activated, so it is compared against this
             // section's spawn count only.

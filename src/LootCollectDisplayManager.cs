@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Frictionless;
 using MessageTypes;
-using RarityConfig;
+using static RarityConfig;
 
 public class LootCollectDisplayManager : MonoBehaviour
 {

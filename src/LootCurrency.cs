@@ -1,4 +1,3 @@
-using BlitzAim;
 using Frictionless;
 using MessageTypes;
 using UnityEngine;

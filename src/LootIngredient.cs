@@ -1,4 +1,3 @@
-using BlitzAim;
 using Frictionless;
 using K10;
 using MessageTypes;

@@ -1,4 +1,3 @@
-using K10.UI;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,6 @@
 
 using System;
 using Frictionless;
-using K10.GameSave;
 using K10.Localization;
 using Unity.Entities;
 using UnityEngine;

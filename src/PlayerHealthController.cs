@@ -1,4 +1,3 @@
-using MonoScripts.Utils;
 using UnityEngine;
 
 public class PlayerHealthController : HealthController

@@ -4,7 +4,6 @@ using FMODUnity;
 using K10;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.Serialization;
 
 /// <summary>
 /// Continuous beam cast from this object along Direction on every frame while started. With

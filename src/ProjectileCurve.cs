@@ -1,6 +1,5 @@
 using K10;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 /// <summary>
 /// Follows a path from two AnimationCurves over _duration seconds: X runs along Direction and Y

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using MonoScripts.Utils;
 using NaughtyAttributes;
 using UnityEngine;
 using UnityEngine.Events;

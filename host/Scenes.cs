@@ -1,0 +1,22 @@
+// The scene builders: each creates a scene's root objects and sets their serialized fields as the
+// scene file would.
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Scenes
+{
+    public const string First = "MainMenu";
+
+    /// <summary>Stage index for a Gameplay scene started from the command line (-1: the selected stage).</summary>
+    public static int Stage = -1;
+
+    public static void Register()
+    {
+        SceneManager.RegisterSceneBuilder("MainMenu", MainMenu);
+    }
+
+    private static void MainMenu()
+    {
+        new GameObject("MainMenuSceneInitializer").AddComponent<MainMenuSceneInitializer>();
+    }
+}

@@ -1,0 +1,6 @@
+namespace MessageTypes
+{
+    public struct CollectLootMedkit
+    {
+    }
+}

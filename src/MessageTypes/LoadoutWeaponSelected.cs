@@ -1,0 +1,7 @@
+namespace MessageTypes
+{
+    public struct LoadoutWeaponSelected
+    {
+        public RuntimeWeapon selectedWeapon;
+    }
+}

@@ -1,0 +1,7 @@
+namespace MessageTypes
+{
+    public struct OnScreenShake
+    {
+        public float intensity;
+    }
+}

@@ -1,0 +1,8 @@
+namespace MessageTypes
+{
+    public struct UpdateCurrentAmmo
+    {
+        public int current;
+        public int max;
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts scenes the way the host does, on a data folder of the tests' own.</summary>
+public static class TestHost
+{
+    public static readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+    static TestHost()
+    {
+        Directory.CreateDirectory(DataDir);
+        Application.SetPersistentDataPath(DataDir);
+        Scenes.Register();
+    }
+
+    public static void Load(string scene, int frames = 1)
+    {
+        SceneManager.LoadScene(scene);
+        Frames(frames);
+    }
+
+    public static void Frames(int count, float dt = 1f / 30f)
+    {
+        for (int i = 0; i < count; i++) EngineLoop.RunFrame(dt);
+    }
+}
