@@ -1,6 +1,5 @@
 // The scene builders: each creates a scene's root objects and sets their serialized fields as the
 // scene file would.
-using UnityEngine;
 using UnityEngine.SceneManagement;
 
 public static class Scenes
@@ -12,11 +11,8 @@ public static class Scenes
 
     public static void Register()
     {
-        SceneManager.RegisterSceneBuilder("MainMenu", MainMenu);
-    }
-
-    private static void MainMenu()
-    {
-        new GameObject("MainMenuSceneInitializer").AddComponent<MainMenuSceneInitializer>();
+        SceneManager.RegisterSceneBuilder("MainMenu", MainMenuScene.Build);
+        SceneManager.RegisterSceneBuilder("Gameplay", GameplayScene.Build);
+        SceneManager.RegisterSceneBuilder("Cutscene", CutsceneScene.Build);
     }
 }

@@ -57,6 +57,7 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Object> _sceneIds = new Dictionary<string, Object>();
         static List<GameObject> _deferred;
+        static readonly HashSet<string> _missing = new HashSet<string>();
 
         sealed class Ctx
         {
@@ -279,7 +280,7 @@ namespace UnityEngine
                 if (tok.Type == JTokenType.String)
                 {
                     var o = Resources.Load((string)tok, t);
-                    if (o == null) Debug.LogWarning("Loader: no " + t.Name + " resource at '" + (string)tok + "'");
+                    if (o == null && _missing.Add((string)tok)) Debug.LogWarning("Loader: no " + t.Name + " resource at '" + (string)tok + "'");
                     return o;
                 }
                 if (tok["ref"] != null) return Resolve((string)tok["ref"], t, ctx);

@@ -1,0 +1,7 @@
+// The cutscene scene.
+public static class CutsceneScene
+{
+    public static void Build()
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// The Gameplay scene.
+public static class GameplayScene
+{
+    public static void Build()
+    {
+    }
+}
