@@ -11,7 +11,8 @@ public static class TestHost
 {
     public static readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
-    static TestHost()
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void Init()
     {
         Directory.CreateDirectory(DataDir);
         Application.SetPersistentDataPath(DataDir);

@@ -88,8 +88,20 @@ namespace UnityEngine
             return t;
         }
 
+        static bool _loadedAll;
         static Type SearchType(string name)
         {
+            if (!_loadedAll)
+            {
+                // game assemblies load lazily: load the ones beside us so their types can be found by name
+                _loadedAll = true;
+                foreach (var f in System.IO.Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+                {
+                    var n = System.IO.Path.GetFileNameWithoutExtension(f);
+                    if (n.StartsWith("System") || n.StartsWith("Microsoft") || n.StartsWith("xunit") || n.StartsWith("Newtonsoft")) continue;
+                    try { Assembly.Load(new AssemblyName(n)); } catch (Exception) { }
+                }
+            }
             foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
             {
                 var t = asm.GetType(name, false);

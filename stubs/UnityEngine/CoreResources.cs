@@ -349,9 +349,7 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(Inst))
                 {
                     if (f.IsInitOnly || f.IsLiteral || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-                    bool standIn = f.DeclaringType.Assembly == StandIns;
-                    if (standIn || ((f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField)))
-                        && IsSerializable(f.FieldType, 0))
+                    if ((f.IsPublic && !f.IsNotSerialized || f.IsDefined(typeof(SerializeField))) && IsSerializable(f.FieldType, 0))
                         list.Add(f);
                 }
             _fields[type] = list;
@@ -389,7 +387,7 @@ namespace UnityEngine
             if (depth > 6 || o == null) return;
             foreach (var f in Fields(o.GetType()))
             {
-                if (f.DeclaringType.Assembly == StandIns || f.GetValue(o) != null) continue;
+                if (f.GetValue(o) != null) continue;
                 var t = f.FieldType;
                 if (t == typeof(string)) f.SetValue(o, "");
                 else if (t.IsArray) f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
@@ -420,7 +418,7 @@ namespace UnityEngine
             if (v == null) return null;
             var t = v.GetType();
             if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
-            if (t.IsPrimitive || t.IsEnum || v is string || v is Delegate) return v is Delegate ? null : v;
+            if (t.IsPrimitive || t.IsEnum || v is string) return v;
             if (depth > 10) return v;
             if (v is UnityEventBase ev)
             {
@@ -440,8 +438,6 @@ namespace UnityEngine
                 foreach (var x in (IList)v) r.Add(Clone(x, map, depth + 1));
                 return r;
             }
-            if (v is IEnumerable)
-                return t.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(t) : null;
             if (t.IsDefined(typeof(SerializableAttribute), false) && !(t.IsValueType && t.Namespace == "UnityEngine"))
             {
                 var n = t.IsValueType ? Activator.CreateInstance(t) : Engine.NewInstance(t);
@@ -472,8 +468,6 @@ namespace UnityEngine
                 var r = new List<JsonProperty>();
                 foreach (var f in SerialRules.Fields(type))
                 {
-                    if (f.DeclaringType.Assembly == typeof(Object).Assembly && !f.DeclaringType.IsValueType && !f.IsPublic
-                        && !f.IsDefined(typeof(SerializeField))) continue;
                     var p = CreateProperty(f, ms);
                     p.Readable = p.Writable = true;
                     r.Add(p);

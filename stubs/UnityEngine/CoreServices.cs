@@ -142,7 +142,7 @@ namespace UnityEngine
 
     public struct LayerMask
     {
-        int _mask;
+        [SerializeField] int _mask;
         static string[] _names;
         static HashSet<(int, int)> _ignored;
 
