@@ -114,7 +114,7 @@ public class AllegianceBarTooltip : MonoBehaviour
         int max = Mathf.Clamp(begginingValue + value, 0,endValue);
         while (currentValue < max)
         {
-            currentValue += fraction;
+            currentValue = Mathf.Min(currentValue + fraction, max);
             yield return null;
             _bar.value = (float)currentValue / (float)endValue;
             _finalValue.text = currentValue.ToString() + "/" + endValue.ToString();

@@ -97,7 +97,7 @@ public class BossAIController : MonoBehaviour
 
         _bossAnimator.SetBool("armored", true);
         // LevelManager is looked up only when the boss dies, and the exit portal opens then.
-        _statsController.OnDeath.AddListener(() => {FindObjectOfType<LevelManager>().ActivatePortalForBossDefeated();});
+        _statsController.OnDeath.AddListener(() => {FindObjectOfType<LevelManager>().ActivatePortalForBossDefeated(); GlobalStatsManager.LevelCompleted();});
     }
     #endregion
 
@@ -359,7 +359,7 @@ public class BossAIController : MonoBehaviour
         for (int i = 0; i < _currentSpawnedEnemies.Count; i++)
         {
             Debug.Log(_currentSpawnedEnemies[i]);
-            Destroy(_currentSpawnedEnemies[i]);
+            Destroy(_currentSpawnedEnemies[i].gameObject);
         }
         _currentSpawnedEnemies.Clear();
 

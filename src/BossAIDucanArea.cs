@@ -50,7 +50,7 @@ public class BossAIDucanArea : MonoBehaviour
         // the next.
         _weaponController.OnEndAction.Register(NextAction);
         StartAction();
-        _stats.OnDeath.AddListener(() => { FindObjectOfType<LevelManager>().ActivatePortalForBossDefeated(); });
+        _stats.OnDeath.AddListener(() => { FindObjectOfType<LevelManager>().ActivatePortalForBossDefeated(); GlobalStatsManager.LevelCompleted(); });
     }
 
     #region StateManagement

@@ -154,12 +154,12 @@ public class BossAIFinalBoss : WeaponsController
         PlayAnimation(WALK_ANIMATION);
         ActivateNavmeshAgent();
 
-        Vector3 targetPoint = Vector3.zero;
+        Vector3 targetPoint = _transform.position;
         Vector2 chosenDirection = Vector2.zero;
         for (int i = 0; i < 5; i++)
         {
             chosenDirection = new Vector2(Random.Range(-1f, 1f), Random.Range(-1f, 1f)).normalized;
-            if(Vector3.Angle(chosenDirection, _lastWalkDirection) < 45f) continue;
+            if(_lastWalkDirection != Vector3.zero && Vector3.Angle(chosenDirection, _lastWalkDirection) < 45f) continue;
             float distance = Random.Range(action.Range/2f, action.Range);
             RaycastHit2D cast = Physics2D.Raycast(_transform.position, chosenDirection, distance+2, _levelMask);
             if (cast.collider != null)
@@ -328,7 +328,7 @@ public class BossAIFinalBoss : WeaponsController
 
         projectile.transform.parent = null;
         projectile.gameObject.SetActive(true);
-        DamageInfo dmgInfo = new DamageInfo(CurrentWeapon, false, false, false);
+        DamageInfo dmgInfo = new DamageInfo(weapon, false, false, false);
         projectile.StartBehaviour(dmgInfo, shotPoint, direction);
     }
 

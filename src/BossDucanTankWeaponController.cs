@@ -329,8 +329,8 @@ public class BossDucanTankWeaponController : WeaponsController
         if (_currentRoutine != null)
         {
             StopCoroutine(_currentRoutine);
-            Destroy(gameObject);
         }
+        Destroy(gameObject);
     }
 
     private void OnDrawGizmos()

@@ -47,6 +47,7 @@ public class BossWeaponsController : WeaponsController
 
     public override void OnLoadCharacter(CharacterSheet character)
     {
+        _isEnemy = true;
         for (int i = 0; i < character.StartEquipedWeapons.Count; i++)
         {
             _equipedWeapons.Add(new RuntimeWeapon(character.StartEquipedWeapons[i]));

@@ -157,9 +157,9 @@ public class PushData
     private float _lifetime;
 
     /// <summary>
-    /// A push ends once its lifetime passes directForceTime or its force drops below 0.1.
+    /// A push ends once its force, decaying after directForceTime, drops below 0.1.
     /// </summary>
-    public bool Valid => _lifetime <= _directForceTime && _currentForce.magnitude >= .1f;
+    public bool Valid => _currentForce.magnitude >= .1f;
     public Vector3 CurrentForce => _currentForce;
     public UnityEventVoid OnPushEnd;
 

@@ -20,15 +20,15 @@ public class DamageInfo
 	private float _knockbackForce;
 
 	/// <summary>
-	/// Copies the weapon's current stat values. Damage scale starts at 1 and knockback stays 0.
+	/// Copies the weapon's current stat values. Knockback stays 0.
 	/// </summary>
-	public DamageInfo(RuntimeWeapon weapon, bool isPrecision, bool isCritical, bool enhanced)
+	public DamageInfo(RuntimeWeapon weapon, bool isPrecision, bool isCritical, bool enhanced, float damageScale = 1f)
 	{
 		_baseValue = weapon.GetStatValue(EWeaponTrait.BaseDamage);
 		_criticalMultiplier = weapon.GetStatValue(EWeaponTrait.CriticalDamage);
 		_isPrecision = isPrecision;
 		_isCritical = isCritical;
-		_damageScale = 1;
+		_damageScale = damageScale;
 		_elementalBuff = weapon.GetStatValue(EWeaponTrait.ElementalBuff);
 		_elementalNerf = weapon.GetStatValue(EWeaponTrait.ElementalNerf);
 		_enhanced = enhanced;

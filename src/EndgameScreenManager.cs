@@ -232,6 +232,7 @@ public class EndgameScreenManager : MonoBehaviour
         }
 
         Running.Block(this);
+        Running.Block(this);
         StartCoroutine(CycleTextValueRoutine(_softCurrencyText, 0, _softCurrencyEarned));
         StartCoroutine(CycleTextValueRoutine(_hardCurrencyText, 0, _hardCurrencyEarned));
         while (!Running.Free)

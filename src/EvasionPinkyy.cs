@@ -41,7 +41,6 @@ public class EvasionPinkyy : EvasionBase
         _damageArea = GameObject.Instantiate(_controller.Character.EvasionSpecialObject, _controller.transform);
         _damageArea.transform.localPosition = Vector3.zero;
         _controller.Data.Movement.Dash().OnPushEnd.AddListener(() => { ExecuteEvasionEnd(); });
-        _controller.Data.WeaponGraphics.ShowWeapon.Release("Evasion");
     }
     
     private void ExecuteEvasionEnd()
@@ -55,6 +54,7 @@ public class EvasionPinkyy : EvasionBase
 
         yield return new WaitForSeconds(_postEvasionPause);
         _controller.Data.CanTakeDamage.Release("Evasion");
+        _controller.Data.WeaponGraphics.ShowWeapon.Release("Evasion");
         OnEvasionEnd.Invoke();
         GameObject.Destroy(_damageArea);
         yield return new WaitForSeconds(1f);

@@ -95,7 +95,7 @@ public class EvasionRaff : EvasionBase
         while (true)
         {
             time += tickSize;
-            _currenRadius = Mathf.Lerp(0f, _effectRadius, (time) / _evasionAnimationTime);
+            _currenRadius = Mathf.Lerp(0f, _effectRadius, (time) / _evasionAnimationEndTime);
             // raise effect radius until B effect radius is reached.
             yield return new WaitForSeconds(tickSize);
             

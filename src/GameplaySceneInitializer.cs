@@ -15,6 +15,7 @@ public class GameplaySceneInitializer : MonoBehaviour
     private static GameplaySceneInitializer _instance;
 
     [SerializeField] private GameObject _endGamePrefab;
+    [SerializeField] private GameObject _playerLostPrefab;
     [SerializeField] private GameObject _playerPrefab;
     [SerializeField] private LevelManager _levelManager;
     [SerializeField] private CameraPointController _camera;
@@ -237,15 +238,14 @@ public class GameplaySceneInitializer : MonoBehaviour
     private IEnumerator EndGameRoutine(int waitTime)
     {
         yield return new WaitForSeconds(waitTime);
-        Instantiate(_endGamePrefab);
-        Instantiate(_endGamePrefab);
+        Instantiate(EndGameSceneManager._playerWon ? _endGamePrefab : _playerLostPrefab);
 
 
         int _lastCleared = GlobalStatsManager.GetLastClearedStage();
         int _cLevelId = GlobalStatsManager.GetAnalyticsCurrentLevelId();
-        // Failure is reported only when the last cleared stage is exactly one above the current
-        // analytics level id.
-        if (_lastCleared - 1 == _cLevelId)
+        // Failure is reported only on a defeat, when the last cleared stage is exactly one above
+        // the current analytics level id.
+        if (!EndGameSceneManager._playerWon && _lastCleared - 1 == _cLevelId)
         {
             GlobalAnalyticsManager.LevelFail(GlobalStatsManager.GetAnalyticsCurrentLevelId(), GlobalStatsManager.SelectedStage.GameMode);
         }

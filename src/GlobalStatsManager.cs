@@ -427,12 +427,12 @@ public static class GlobalStatsManager
     public static bool GetAreaUnlocked(int areaID)
     {
         var area = AllAreas.Find(x => x.AreaID == areaID);
-        return area != null && area.StartUnlocked;
+        return area != null && _playerSave.AreasUnlocked[AllAreas.IndexOf(area)];
     }
 
     public static void UnlockArea(int areaID)
     {
-
+        _playerSave.AreasUnlocked[AllAreas.FindIndex(x => x.AreaID == areaID)] = true;
     }
 
     public static int GetAreaId(StageData stage)
@@ -446,6 +446,8 @@ public static class GlobalStatsManager
 
     public static void UnlockNextArea()
     {
+        if (_selectedAreaIndex + 1 < AllAreas.Count)
+            UnlockArea(AllAreas[_selectedAreaIndex + 1].AreaID);
     }
 
     #endregion

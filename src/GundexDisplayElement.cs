@@ -38,13 +38,13 @@ public class GundexDisplayElement : MonoBehaviour
 
     public void UpdateDisplayData()
     {
+        if (_myWeapon == null) { return; }
         bool crafted = _myWeapon.Crafted;
         _weaponIcon.sprite = _myWeapon.Sheet.WeaponData.Icon;
         _weaponIcon.SetNativeSize();
 
         _weaponIcon.GetComponent<Shadow>().enabled = crafted;
         _weaponIcon.color = crafted ? Color.white : Color.black;
-        if (_myWeapon == null) { return; }
         if(_myWeapon.Sheet.CraftRecipe == null) { return; }
 
         if (crafted)
@@ -53,7 +53,7 @@ public class GundexDisplayElement : MonoBehaviour
             {
                 _backgroundImage.sprite = _maxedWeaponSprite;
             }
-            else if (GlobalStatsManager.CanBeCrafted(_myWeapon.Sheet.RankUpRecipes[0].IngredientsCost, _myWeapon.Sheet.RankUpRecipes[0].SoftCurrencyCost))
+            else if (GlobalStatsManager.CanBeCrafted(_myWeapon.RankUpRecipe.IngredientsCost, _myWeapon.RankUpRecipe.SoftCurrencyCost))
             {
                 _backgroundImage.sprite = _upgradeableWeaponSprite;
             }

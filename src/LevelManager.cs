@@ -212,11 +212,12 @@ public class LevelManager : MonoBehaviour
         foreach(DropIngredientData ingredient in endChestLoot.Ingredients)
         {
             int count = 0;
+            int units = ingredient.Count;
             // At a DropChance of 1 or less, each of the Count units calls ShouldDrop once. Above
             // 1, all Count units are given. For example, Count 3 can yield anywhere from 0 to 3.
             if (ingredient.DropChance <= 1)
             {
-                for (int i = 0; i < ingredient.Count; i++)
+                for (int i = 0; i < units; i++)
                 {
                     if (ingredient.ShouldDrop) count++;
                 }

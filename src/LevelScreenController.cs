@@ -32,11 +32,11 @@ public class LevelScreenController : MonoBehaviour
     /// </summary>
     public void SelectArea(int areaIndex)
     {
-        if(GlobalStatsManager.AllAreas[areaIndex].StartUnlocked)
+        if(GlobalStatsManager.GetAreaUnlocked(GlobalStatsManager.AllAreas[areaIndex].AreaID))
         {
+            GlobalStatsManager.SelectArea(areaIndex);
             _worldMap.SetState(false);
             _areaMaps[areaIndex].SetState(true);
-            GlobalStatsManager.SelectArea(areaIndex);
         }
         else
         {

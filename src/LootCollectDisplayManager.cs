@@ -72,7 +72,7 @@ public class LootCollectDisplayManager : MonoBehaviour
         {
             GameplatLootDisplay lootDisplay;
             if (pooled)
-                lootDisplay = _lootObjectPool.GetObject().GetComponentInChildren<GameplatLootDisplay>();
+                lootDisplay = _lootObjectPool.GetObject().GetComponentInChildren<GameplatLootDisplay>(true);
             else
                 lootDisplay = GetNonPooledObject(key);
 

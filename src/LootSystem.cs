@@ -224,11 +224,12 @@ class LootGroup
         foreach (DropIngredientData item in ingredients)
         {
             int _count = 0;
+            int units = item.Count;
             // A chance of 1 or less rolls ShouldDrop once per unit. A higher chance drops the full
             // Count.
             if (item.DropChance <= 1)
             {
-                for (int i = 0; i < item.Count; i++)
+                for (int i = 0; i < units; i++)
                 {
                     if (item.ShouldDrop)
                         _count++;

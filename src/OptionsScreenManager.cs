@@ -102,6 +102,8 @@ public class OptionsScreenManager : MonoBehaviour
         _musicVolumeSlider.value = GlobalStatsManager.PlayerSave.MusicVolume;
         _sfxVolumeSlider.value = GlobalStatsManager.PlayerSave.SfxVolume;
         _controlTextLocalizer.TextCode = "ControlMode" + GlobalStatsManager.PlayerSave.SelectedJoystickType;
+        _currentLanguageIndex = new System.Collections.Generic.List<string>(RosettaStone.PossibleCultures).IndexOf(RosettaStone.CurrentCulture);
+        _currentJoystickIndex = (int) GlobalStatsManager.PlayerSave.SelectedJoystickType;
 
         _musicVolumeSlider.onValueChanged.AddListener(OnMusicVolumeChange);
         _sfxVolumeSlider.onValueChanged.AddListener(OnSfxVolumeChange);
@@ -136,7 +138,7 @@ public class OptionsScreenManager : MonoBehaviour
         if (_currentLanguageIndex < 0)
             _currentLanguageIndex = RosettaStone.PossibleCultures.Count - 1;
         _currentLanguageIndex %= RosettaStone.PossibleCultures.Count;
-        var newLanguage = "zh";
+        var newLanguage = RosettaStone.PossibleCultures[_currentLanguageIndex];
         _invoker.AddCommand(new LanguageChangeCommand(RosettaStone.CurrentCulture, newLanguage));
         _invoker.Advance();
     }

@@ -14,6 +14,7 @@ public class ProjectileAccelerating : ProjectileDefault
     public override void StartBehaviour(DamageInfo damageInfor, Vector2 origin, Vector2 direction)
     {
         base.StartBehaviour(damageInfor, origin, direction);
+        _timeCount = 0f;
     }
 
     public override void Update()

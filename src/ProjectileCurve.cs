@@ -27,11 +27,7 @@ public class ProjectileCurve : ProjectileBase
     protected Vector2 _delta;
     protected Transform _transform;
 
-    /// <summary>
-    /// _transform is cached in Start, so StartBehaviour must not run before this object's Start has
-    /// run.
-    /// </summary>
-    private void Start()
+    private void Awake()
     {
         _transform = this.transform;
     }
@@ -41,6 +37,8 @@ public class ProjectileCurve : ProjectileBase
         base.StartBehaviour(damageInfor, origin, direction);
 
         _transform.right = Direction.normalized;
+        _timeCount = 0f;
+        _started = true;
 
         _lastPosition = _transform.position;
         _startGlobalPosition = (Vector2)_transform.position;
@@ -51,6 +49,9 @@ public class ProjectileCurve : ProjectileBase
 
     public override void Update()
     {
+        if (!_started)
+            return;
+
         // completion runs from 0 to 1. The step scales stretch the curve time and the value scales
         // stretch distance: curves returning 1 put the shot 3 units ahead and 2 to the side.
         float completion = (_timeCount / _duration);
@@ -82,7 +83,7 @@ public class ProjectileCurve : ProjectileBase
             {
                 if (col.Stats.Invulnerable.Free)
                 {
-                    col.Stats.TakeDamage(_damageInfo, hit.point, _transform.position - new Vector3(hit.point.x, hit.point.y, hit.transform.position.z));
+                    col.Stats.TakeDamage(_damageInfo, hit.point, Direction.normalized);
                 }
             }
             

@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// Instant ray: damage is dealt at start, the trail jumps to the end point after a short delay, and
-/// then the object is destroyed.
+/// then the shot stops.
 /// </summary>
 public class ProjectileHitscan : ProjectileBase
 {
@@ -16,10 +16,7 @@ public class ProjectileHitscan : ProjectileBase
 
     private Transform _transform;
 
-    /// <summary>
-    /// _transform is cached in Start, so StartBehaviour must not run before Start has run.
-    /// </summary>
-    private void Start()
+    private void Awake()
     {
         _transform = this.transform;
     }
@@ -40,7 +37,7 @@ public class ProjectileHitscan : ProjectileBase
         // Only a hittable, non-invulnerable target ends the ray early. Walls and invulnerable
         // targets leave the end point at full range with no hit effect.
         HitCollider col = CollisionSystem.Instance.GetHitCollider(hit.collider);
-        if (col != null && col.Data.Stats.Invulnerable.Free)
+        if (col != null && col.Stats.Invulnerable.Free)
         {
             _endPoint = hit.point;
 
@@ -68,7 +65,7 @@ public class ProjectileHitscan : ProjectileBase
     }
 
     /// <summary>
-    /// The trail moves after 0.05 s and the object goes 0.05 s later, so the shot lasts about 0.1
+    /// The trail moves after 0.05 s and the shot stops 0.05 s later, so it lasts about 0.1
     /// s.
     /// </summary>
     IEnumerator MoveTrail()
@@ -76,6 +73,6 @@ public class ProjectileHitscan : ProjectileBase
         yield return new WaitForSeconds(0.05f);
         _trailObject.transform.position = _endPoint;
         yield return new WaitForSeconds(0.05f);
-        Destroy(gameObject);
+        StopBehaviour();
     }
 }

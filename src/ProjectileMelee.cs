@@ -51,7 +51,7 @@ public class ProjectileMelee : ProjectileBase
             StopBehaviour();
         }
 
-        Collider2D[] hitColliders = Physics2D.OverlapBoxAll(_transform.position, _colliderSize, Mathf.Atan2(Direction.y, Direction.x), (int)_possibleHits);
+        Collider2D[] hitColliders = Physics2D.OverlapBoxAll(_transform.position, _colliderSize, Mathf.Atan2(Direction.y, Direction.x) * Mathf.Rad2Deg, (int)_possibleHits);
         if (hitColliders.Length != 0)
         {
             for (int i = 0; i < hitColliders.Length; i++)

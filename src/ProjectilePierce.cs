@@ -20,6 +20,7 @@ public class ProjectilePierce : ProjectileDefault
     {
         base.StartBehaviour(damageInfor, origin, direction);
         _hitObjects = new List<StatsController>();
+        pierceCount = 0;
     }
     
     public override void Update()

@@ -44,6 +44,7 @@ public class RuntimeWeapon
 	public void RankUp()
 	{
 		_rank += 1;
+		SetStatBaseValue();
 	}
 
 	public bool CanCraft()

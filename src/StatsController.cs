@@ -143,6 +143,11 @@ public class StatsController : MonoBehaviour
 
     public void TakeHazardDamage(int damage)
     {
+        if (_dead)
+        {
+            return;
+        }
+
         if (_data != null)
         {
             if (!_data.CanTakeDamageOnHazards.Free)
@@ -156,6 +161,7 @@ public class StatsController : MonoBehaviour
 
         if (_health.CurrentHealth() <= 0f)
         {
+            _dead = true;
             DeathRoutine();
         }
 
@@ -264,7 +270,7 @@ public class StatsController : MonoBehaviour
 
         if (_data)
         {
-            if (!_data.CanTakeDamage.Free)
+            if (!_data.CanTakeDamage.Free || !Invulnerable.Free)
             {
                 return;
             }
@@ -316,7 +322,6 @@ public class StatsController : MonoBehaviour
         if (_health.CurrentHealth() <= 0f)
         {
             _dead = true;
-            KnockbackRoutine(7.5f * damageInfo.KnockbackForce * _knockbackIntensity * knockbackDirection);
             DeathRoutine();
         }
         else if (damageInfo.IsCritical && _onCriticalEffect)
@@ -443,7 +448,7 @@ public class StatsController : MonoBehaviour
     {
         ElementRelation relation = ConfigurationsCache.ElementsTable.GetRelation(damageInfo.Element, _myElementType);
 
-        float damage = damageInfo.Damage;
+        float damage = damageInfo.Damage * damageInfo.DamageScale;
 
         damage += damageInfo.IsCritical ? damageInfo.CriticalMultiplier * damage : 0f;
         damage += damageInfo.IsPrecision ? damageInfo.PrecisionDamage * damage : 0f;

@@ -86,7 +86,7 @@ public class WeaponGraphicsController : MonoBehaviour
 
         // Update pivot height based on character eyes height
 
-        _pivot.localPosition += new Vector3(0f, _sheet.WeaponHeight, 0f);
+        _pivot.localPosition = new Vector3(0f, _sheet.WeaponHeight, 0f);
 
         // Sprite
 

@@ -199,7 +199,7 @@ public class WeaponInfoScreenManager: MonoBehaviour
 
             if (_upgradeButton.gameObject.activeSelf)
             {
-	            if (_selectedWeapon.CanRankUp() || _selectedWeapon.CanCraft())
+	            if (_selectedWeapon.CanCraft())
 	            {
 		            _craftNotification.TurnOn(false);
 	            }

@@ -121,7 +121,7 @@ public class WeaponsController : MonoBehaviour
         if (CanLookOtherWay && _data.CanMoveAim.Free)
             _aimDirection = _movementDirection;
         else
-            _aimDirection = transform.position - _lastValidTargetPosition;
+            _aimDirection = _lastValidTargetPosition - transform.position;
 
         if (_displayingTell)
             UpdateTellEffect();
@@ -298,6 +298,7 @@ public class WeaponsController : MonoBehaviour
         if (target == null)
         {
             _target = null;
+            _hasTarget = false;
             return;
         }
 
@@ -344,7 +345,7 @@ public class WeaponsController : MonoBehaviour
         }
         else
         {
-            _aimDirection = transform.position - _lastValidTargetPosition;
+            _aimDirection = _lastValidTargetPosition - transform.position;
         }
     }
 
@@ -364,7 +365,7 @@ public class WeaponsController : MonoBehaviour
     public void EquipWeapon(int index)
     {
         if (!_isEnemy)
-            GlobalStatsManager.PlayerStats.EquipedWeaponIndex = Mathf.Clamp(index, 0, _equipedWeapons.Count);
+            GlobalStatsManager.PlayerStats.EquipedWeaponIndex = Mathf.Clamp(index, 0, _equipedWeapons.Count - 1);
         
         _onChangeWeaponData.Invoke(CurrentWeaponData);
         
@@ -436,7 +437,7 @@ public class WeaponsController : MonoBehaviour
         if (!_data.CanShot.Free)
             return false;
 
-        if (!HasAmmo() && GlobalStatsManager.PlayerStats.MaxAmmo[_currentWeaponIndex] != 0)
+        if (!_isEnemy && !HasAmmo() && GlobalStatsManager.PlayerStats.MaxAmmo[_currentWeaponIndex] != 0)
             return false;
 
         FireAutomaticShot();
@@ -526,7 +527,7 @@ public class WeaponsController : MonoBehaviour
             projectile.transform.parent = null;
             projectile.gameObject.SetActive(true);
 
-            DamageInfo damageInfo = new DamageInfo(CurrentWeapon, _precisionShotActive.Value, criticalHit, _precisionShotActive.Value);
+            DamageInfo damageInfo = new DamageInfo(CurrentWeapon, _precisionShotActive.Value, criticalHit, _precisionShotActive.Value, _damageScale);
 
             projectile.StartBehaviour(damageInfo, _customShotOrigin.position, shotDirection);
         }
@@ -554,7 +555,7 @@ public class WeaponsController : MonoBehaviour
     {
         if (!_charging && _pressingShot)
         {
-            if ((!HasAmmo() && GlobalStatsManager.PlayerStats.MaxAmmo[_currentWeaponIndex] != 0) || (_onlyShotOnValidTargets && !_hasTarget))
+            if ((!_isEnemy && !HasAmmo() && GlobalStatsManager.PlayerStats.MaxAmmo[_currentWeaponIndex] != 0) || (_onlyShotOnValidTargets && !_hasTarget))
                 return false;
 
             if(_useWeaponRange && _target != null && BlitzHelpers.GetDistance(_transform.position, _lastValidTargetPosition) > CurrentWeaponSheet.ShootingRange)
@@ -595,8 +596,6 @@ public class WeaponsController : MonoBehaviour
 
     public void FireChargeShot()
     {
-        SpendAmmo();
-
         if (CurrentWeapon.GetStatValue(EWeaponTrait.BurstSize) > 0)
         {
             StartCoroutine(BurstFireRoutine((int)CurrentWeapon.GetStatValue(EWeaponTrait.BurstSize)));
@@ -629,7 +628,7 @@ public class WeaponsController : MonoBehaviour
     {
         if (!_castingBeam && _pressingShot && _data.CanShot.Free)
         {
-            if ((!HasAmmo() && GlobalStatsManager.PlayerStats.MaxAmmo[_currentWeaponIndex] != 0) || (_onlyShotOnValidTargets && !_hasTarget))
+            if ((!_isEnemy && !HasAmmo() && GlobalStatsManager.PlayerStats.MaxAmmo[_currentWeaponIndex] != 0) || (_onlyShotOnValidTargets && !_hasTarget))
                 return false;
 
             StartBeam();
@@ -639,7 +638,7 @@ public class WeaponsController : MonoBehaviour
             StartCoroutine(ShotDelay("Beam"));
 
         }
-        else if((_castingBeam && !_pressingShot) || ((!HasAmmo() && GlobalStatsManager.PlayerStats.MaxAmmo[_currentWeaponIndex] != 0) || (_onlyShotOnValidTargets && !_hasTarget) || (_useWeaponRange && _target != null && BlitzHelpers.GetDistance(_transform.position, _lastValidTargetPosition) > CurrentWeaponSheet.ShootingRange)))
+        else if((_castingBeam && !_pressingShot) || ((!_isEnemy && !HasAmmo() && GlobalStatsManager.PlayerStats.MaxAmmo[_currentWeaponIndex] != 0) || (_onlyShotOnValidTargets && !_hasTarget) || (_useWeaponRange && _target != null && BlitzHelpers.GetDistance(_transform.position, _lastValidTargetPosition) > CurrentWeaponSheet.ShootingRange)))
         {
             StopBeam();
             _castingBeam = false;
@@ -705,7 +704,7 @@ public class WeaponsController : MonoBehaviour
 
             ProjectileBase obj = Instantiate(projectile, _customShotOrigin).GetComponent<ProjectileBase>();
 
-            DamageInfo damageInfo = new DamageInfo(CurrentWeapon, _precisionShotActive.Value, criticalHit, _precisionShotActive.Value);
+            DamageInfo damageInfo = new DamageInfo(CurrentWeapon, _precisionShotActive.Value, criticalHit, _precisionShotActive.Value, _damageScale);
 
             obj.StartBehaviour(damageInfo, _customShotOrigin.position, shotDirection);
 

@@ -1,19 +1,380 @@
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
+/// <summary>Combat jobs in the Gameplay scene the host builds: shooting, projectiles, damage, enemies, hazards.</summary>
 public class CombatTests
 {
-    [Fact]
-    public void GruntSmoke()
+    static readonly Vector3 Far = new Vector3(30f, -20f, 0f);
+
+    static T F<T>(object o, string name)
     {
-        TestHost.Load("Gameplay");
-        var prefab = Resources.Load<GameObject>("Prefabs/Enemies/Grunt");
-        Assert.NotNull(prefab);
-        var go = Object.Instantiate(prefab, new Vector3(3, 0, 0), Quaternion.identity);
+        for (var t = o.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (f != null) return (T)f.GetValue(o);
+        }
+        return default;
+    }
+
+    static StatsController Begin(int seed = 1)
+    {
+        Random.InitState(seed);
+        LoadingManager.GoToGameplay(GlobalStatsManager.AllStages[0]);
+        TestHost.Frames(2);
+        return Object.FindObjectOfType<ActionsInput>().GetComponent<StatsController>();
+    }
+
+    /// <summary>As SectionManager spawns one: instantiate the sheet's prefab and load the sheet.</summary>
+    static StatsController Spawn(string enemy, Vector3 at)
+    {
+        var go = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Enemies/" + enemy), at, Quaternion.identity);
         var data = go.GetComponent<CharacterDataController>();
         data.LoadCharacter(data.DefaultCharacter);
+        TestHost.Frames(1);
+        return data.Stats;
+    }
+
+    static ProjectileBase Fire(string type, DamageInfo info, Vector2 from, Vector2 dir)
+    {
+        var prefab = Resources.Load<GameObject>("Prefabs/Projectiles/" + type);
+        // Beams are instantiated by the weapon, the rest come from the pool.
+        var p = (type == "Beam" ? Object.Instantiate(prefab) : ProjectilesManager.Instance.GetProjectile(prefab)).GetComponent<ProjectileBase>();
+        p.onFinishBehaviour.AddListener(go => ProjectilesManager.Instance.ReleaseProjectile(prefab, go));
+        p.transform.parent = null;
+        p.transform.position = from;
+        p.gameObject.SetActive(true);
+        p.StartBehaviour(info, from, dir);
+        return p;
+    }
+
+    static DamageInfo Info(string sheet = "Pistol", bool precision = false, bool crit = false) =>
+        new DamageInfo(new RuntimeWeapon(Resources.Load<WeaponSheet>("Weapons/Sheets/" + sheet)), precision, crit, false);
+
+    [Fact]
+    public void ShotButton_FiresAtTheSectionsGrunt_SpendsAndShowsAmmo()
+    {
+        var player = Begin();
+        var grunts = System.Array.ConvertAll(Object.FindObjectsOfType<AIEntity>(), a => a.GetComponent<StatsController>());
+        var grunt = grunts[0];
+        var hud = Object.FindObjectOfType<GameUIManager>();
+        TestHost.Frames(30); // past the first second, when the aim still faces the last target's place
+        Vector2 aim = (grunt.TargetPosition - player.transform.position).normalized;
+        Input.SetAxis("Horizontal", aim.x);
+        Input.SetAxis("Vertical", aim.y);
+        TestHost.Frames(20);
+        Input.SetAxis("Horizontal", 0f);
+        Input.SetAxis("Vertical", 0f);
+        TestHost.Frames(1);
+
+        var button = F<EventTrigger>(hud, "_shotButton").gameObject;
+        FMODUnity.RuntimeManager.ClearRecord();
+        ExecuteEvents.Execute(button, new PointerEventData(null), ExecuteEvents.pointerDownHandler);
+        TestHost.Frames(30);
+        ExecuteEvents.Execute(button, new PointerEventData(null), ExecuteEvents.pointerUpHandler);
+        TestHost.Frames(30);
+
+        Assert.Contains(grunts, g => g.CurrentHealth < 60f);
+        Assert.Contains("event:/Weapons/Shot", FMODUnity.RuntimeManager.OneShots);
+        int ammo = GlobalStatsManager.PlayerStats.CurrentAmmo[0];
+        Assert.InRange(ammo, GlobalStatsManager.PlayerStats.MaxAmmo[0] - 20, GlobalStatsManager.PlayerStats.MaxAmmo[0] - 2);
+        Assert.Equal(ammo.ToString(), F<TMPro.TextMeshProUGUI>(Object.FindObjectOfType<WeaponDisplay>(), "_currentAmmoText").text);
+        TestHost.Frames(30);
+        Assert.Equal(ammo, GlobalStatsManager.PlayerStats.CurrentAmmo[0]);
+    }
+
+    [Fact]
+    public void SwapButton_CyclesTheLoadout_AndEquipClampsToTheLastSlot()
+    {
+        Begin();
+        var weapons = Object.FindObjectOfType<ActionsInput>().GetComponent<WeaponsController>();
+        var first = weapons.CurrentWeaponSheet;
+        F<UnityEngine.UI.Button>(Object.FindObjectOfType<GameUIManager>(), "_swapButton").onClick.Invoke();
+        Assert.Equal(1, GlobalStatsManager.PlayerStats.EquipedWeaponIndex);
+        Assert.NotEqual(first, weapons.CurrentWeaponSheet);
+        Assert.Equal(weapons.CurrentWeaponSheet.WeaponData.Icon, F<UnityEngine.UI.Image[]>(Object.FindObjectOfType<WeaponDisplay>(), "_weaponIcons")[0].sprite);
+        weapons.EquipWeapon(3);
+        Assert.Equal(2, GlobalStatsManager.PlayerStats.EquipedWeaponIndex);
+        weapons.SwapWeapon();
+        Assert.Equal(first, weapons.CurrentWeaponSheet);
+    }
+
+    [Fact]
+    public void LostTarget_NextShotStillFacesWhereItWas()
+    {
+        Begin();
+        var weapons = Object.FindObjectOfType<ActionsInput>().GetComponent<WeaponsController>();
+        weapons.SetTarget(Spawn("Grunt", weapons.transform.position + new Vector3(4f, 0f)).transform);
         TestHost.Frames(5);
-        Assert.True(go.GetComponent<AIEntity>().Started);
-        Assert.Equal(60f, data.Stats.CurrentHealth);
+        weapons.SetTarget(null);
+        weapons.PressShot();
+        TestHost.Frames(3);
+        Assert.True(Object.FindObjectOfType<ProjectileDefault>().Direction.x > 0f);
+    }
+
+    [Fact]
+    public void EnemyBurstOfFans_ThreeBurstsOfThreePellets()
+    {
+        Begin();
+        var sheet = Object.Instantiate(Resources.Load<CharacterSheet>("Characters/Enemies/Grunt"));
+        ResourceLoader.Populate(sheet, """{"_equipedWeapons": ["Weapons/Sheets/BossBlaster"]}""");
+        var shooter = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Enemies/Grunt"), Far, Quaternion.identity);
+        shooter.GetComponent<CharacterDataController>().LoadCharacter(sheet);
+        var weapons = shooter.GetComponent<WeaponsController>();
+        TestHost.Frames(1);
+        weapons.SetTarget(Spawn("Grunt", Far + new Vector3(0f, 6f)).transform);
+        weapons.PressShot();
+        Assert.True(weapons.UpdateEnemyAttack());
+        TestHost.Frames(20);
+        Assert.Equal(9, System.Linq.Enumerable.Count(Object.FindObjectsOfType<ProjectileDefault>(), p => p.name.StartsWith("EnemyBullet")));
+    }
+
+    [Theory]
+    [InlineData("Railgun", 0)]
+    [InlineData("LaserBeam", 1)]
+    [InlineData("Shotgun", 1)]
+    [InlineData("Pistol", 2)]
+    public void FireModes_SpendAmmoAsTheWeaponSays(string sheet, int slot)
+    {
+        var loadout = GlobalStatsManager.PlayerSave.Loadout;
+        var kept = loadout[slot];
+        loadout[slot] = Resources.Load<WeaponSheet>("Weapons/Sheets/" + sheet);
+        try
+        {
+            Begin();
+            var weapons = Object.FindObjectOfType<ActionsInput>().GetComponent<WeaponsController>();
+            weapons.EquipWeapon(slot);
+            var grunt = Spawn("Grunt", weapons.transform.position + new Vector3(3f, -0.5f));
+            weapons.SetTarget(grunt.transform);
+            int before = GlobalStatsManager.PlayerStats.CurrentAmmo[slot];
+            var actions = weapons.GetComponent<ActionsInput>();
+            actions.PressShot();
+            TestHost.Frames(sheet == "Railgun" ? 10 : 3);
+            actions.ReleaseShot();
+            TestHost.Frames(2);
+            int spent = before - GlobalStatsManager.PlayerStats.CurrentAmmo[slot];
+            switch (sheet)
+            {
+                case "Railgun": // released under half charge: no shot; two thirds charged: one shot, scaled damage, one ammo
+                    Assert.Equal(0, spent);
+                    Assert.Equal(60f, grunt.CurrentHealth);
+                    actions.PressShot();
+                    TestHost.Frames(20);
+                    actions.ReleaseShot();
+                    TestHost.Frames(5);
+                    Assert.Equal(1, before - GlobalStatsManager.PlayerStats.CurrentAmmo[slot]);
+                    Assert.InRange(grunt.CurrentHealth, -15f, -1f); // 60 * (0.3 + 0.7 * 0.63) + 50 % precision (standing) = 66, unscaled 90
+                    break;
+                case "LaserBeam": // ammo each frame the beam touches the target
+                    Assert.InRange(spent, 2, 4);
+                    Assert.True(grunt.CurrentHealth < 60f);
+                    Assert.Empty(Object.FindObjectsOfType<ProjectileBeam>());
+                    break;
+                case "Shotgun": // a fan of five pellets, one ammo each
+                    Assert.Equal(5, spent);
+                    break;
+                default: // sidearm: endless
+                    Assert.Equal(0, spent);
+                    Assert.True(grunt.CurrentHealth < 60f);
+                    break;
+            }
+        }
+        finally
+        {
+            loadout[slot] = kept;
+        }
+    }
+
+    [Theory]
+    [InlineData("Bullet", 3f, 1)]
+    [InlineData("Accelerating", 3f, 1)]
+    [InlineData("Charge", 3f, 2)]
+    [InlineData("Curve", 3f, 1)]
+    [InlineData("Hitscan", 3f, 1)]
+    [InlineData("Melee", 1.2f, 1)] // box 2 x 1 turned to face up
+    [InlineData("AOE", 3f, 1)]
+    [InlineData("Beam", 3f, 2)] // stops on the first, reaches the second once the first falls
+    public void Projectiles_HitWhatTheyShould_AndStop_AlsoWhenReused(string type, float distance, int hits)
+    {
+        Begin();
+        Vector2 from = Far + new Vector3(0f, 0.5f);
+        for (int round = 0; round < 2; round++)
+        {
+            var a = Spawn("Grunt", Far + new Vector3(0f, distance));
+            var b = Spawn("Grunt", Far + new Vector3(0f, distance + 2f));
+            var p = Fire(type, Info(), from, Vector2.up);
+            TestHost.Frames(type == "AOE" ? 70 : 40);
+            if (type == "Beam")
+            {
+                p.StopBehaviour();
+                TestHost.Frames(1);
+                Assert.True(p == null);
+            }
+            else
+            {
+                Assert.False(p.gameObject.activeSelf);
+            }
+            Assert.Equal(hits, (a.CurrentHealth < 60f ? 1 : 0) + (b.CurrentHealth < 60f ? 1 : 0));
+            a.gameObject.SetActive(false);
+            b.gameObject.SetActive(false);
+        }
+    }
+
+    [Fact]
+    public void Damage_Formula_Branches()
+    {
+        Begin();
+        float Hit(DamageInfo info)
+        {
+            var g = Spawn("Grunt", Far);
+            g.TakeDamage(info, Far, Vector2.right);
+            float dealt = 60f - g.CurrentHealth;
+            g.gameObject.SetActive(false);
+            return dealt;
+        }
+        DamageInfo Plain(EElement e, bool crit = false) => new DamageInfo(20f, 0.5f, false, crit, 1f, 0.25f, 0.25f, false, e, 0f);
+        Assert.Equal(20f, Hit(Plain(EElement.Fire)));
+        Assert.Contains(Object.FindObjectsOfType<TMPro.TextMeshProUGUI>(), t => t.text == "20"); // damage text
+        Assert.Equal(30f, Hit(Plain(EElement.Fire, true)));
+        Assert.Equal(25f, Hit(Plain(EElement.Plant)));    // Plant is strong on Earth
+        Assert.Equal(15f, Hit(Plain(EElement.Air)));      // Air is weak on Earth
+        Assert.Equal(18f, Hit(Info("Pistol", precision: true))); // 10 + 50 % precision, +25 % Plant on Earth
+
+        var grunt = Spawn("Grunt", Far);
+        grunt.GetComponent<CharacterDataController>().CanTakeDamage.Block("test");
+        grunt.TakeDamage(Plain(EElement.Fire), Far, Vector2.right);
+        Assert.Equal(60f, grunt.CurrentHealth);
+
+        int level = GlobalStatsManager.PowerLevel.Value;
+        try
+        {
+            GlobalStatsManager.PowerLevel.Value = 0;
+            float relation = GlobalStatsManager.DamagePowerRelation;
+            Assert.True(GlobalStatsManager.IsWeakerThanLevel);
+            Assert.Equal((int)(20 * relation), (int)Hit(Plain(EElement.Fire)));
+        }
+        finally
+        {
+            GlobalStatsManager.PowerLevel.Value = level;
+        }
+    }
+
+    [Fact]
+    public void KillingHit_DefeatsOnce_KnocksBackOnce_AndHides()
+    {
+        Begin();
+        var grunt = Spawn("Grunt", Far);
+        int defeated = 0, knocks = 0;
+        Object.FindObjectOfType<LevelManager>().EnemyDefeated.AddListener(go => defeated += go == grunt.gameObject ? 1 : 0);
+        grunt.OnKnockback.AddListener(v => knocks++);
+        grunt.TakeDamage(new DamageInfo(100f, 0f, false, false, 1f, 0f, 0f, false, EElement.Fire, 1f), Far, Vector2.right);
+        grunt.TakeDamage(new DamageInfo(100f, 0f, false, false, 1f, 0f, 0f, false, EElement.Fire, 1f), Far, Vector2.right);
+        TestHost.Frames(3);
+        Assert.Equal(1, defeated);
+        Assert.Equal(1, knocks);
+        Assert.False(grunt.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void Grunt_PatrolsWhenNear_SeeksAndShootsThePlayer_DamageRaisesAggression()
+    {
+        var player = Begin();
+        var ai = Spawn("Grunt", player.transform.position + new Vector3(6f, 0f)).GetComponent<AIEntity>();
+        ai.aggression.current = 0f;
+        GlobalStatsManager.PlayerStats.CurrentAmmo[0] = 0; // the player's dry slot does not stop enemies
+        TestHost.Frames(2);
+        Assert.Equal(EAIState.patrol, ai.CurrentState);
+        Assert.Equal(player, F<StatsController>(ai.GetComponent<WeaponsController>(), "_target"));
+        ai.GetComponent<StatsController>().TakeDamage(new DamageInfo(1f, 0f, false, false, 1f, 0f, 0f, false, EElement.Fire, 0f), Vector2.zero, Vector2.zero);
+        float aggression = ai.aggression.current;
+        TestHost.Frames(1);
+        Assert.True(ai.aggression.current >= aggression + 3f);
+        float health = player.CurrentHealth;
+        TestHost.Frames(120);
+        Assert.Equal(EAIState.seekAndDestroy, ai.CurrentState);
+        Assert.True(player.CurrentHealth < health);
+        var weapons = ai.GetComponent<WeaponsController>();
+        weapons.SetTarget(null);
+        Assert.False(F<bool>(weapons, "_hasTarget"));
+    }
+
+    [Fact]
+    public void Brute_DashesIntoThePlayer_TurretHidesInPatrolAndPeeksOnAttack()
+    {
+        var player = Begin();
+        var brute = Spawn("Brute", player.transform.position + new Vector3(2.5f, 0f)).GetComponent<AIEntity>();
+        brute.aggression.current = 9f;
+        float health = player.CurrentHealth;
+        bool dashed = false;
+        for (int i = 0; i < 60; i++)
+        {
+            TestHost.Frames(1);
+            dashed |= brute.CurrentState == EAIState.dash;
+        }
+        Assert.True(dashed);
+        Assert.True(player.CurrentHealth < health);
+        brute.gameObject.SetActive(false);
+
+        var turret = Spawn("Turret", player.transform.position + new Vector3(0f, 6f)).GetComponent<AIEntity>();
+        turret.aggression.current = 0f;
+        TestHost.Frames(2);
+        var data = turret.GetComponent<CharacterDataController>();
+        Assert.Equal(EAIState.patrol, turret.CurrentState);
+        Assert.False(data.CanTakeDamage.Free);
+        TestHost.Frames(90);
+        Assert.Equal(EAIState.seekAndDestroy, turret.CurrentState);
+        Assert.True(data.CanTakeDamage.Free);
+    }
+
+    [Fact]
+    public void Hazards_Spikes_Mud_Trap_DamageArea_AndTime()
+    {
+        var player = Begin();
+        var at = player.transform.position;
+        var spikes = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Hazards/Spikes"), at, Quaternion.identity);
+        float health = player.CurrentHealth;
+        TestHost.Frames(2);
+        Assert.Equal(health - 10f, player.CurrentHealth);
+        TestHost.Frames(18);
+        Assert.Equal(health - 20f, player.CurrentHealth);
+        Object.Destroy(spikes);
+
+        var mud = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Hazards/Mud"), at, Quaternion.identity);
+        var move = player.GetComponent<CharacterMovementController>();
+        TestHost.Frames(2);
+        Assert.Equal(0.5f, F<float>(move, "speedMultiplier"));
+        mud.transform.position = Far;
+        TestHost.Frames(2);
+        Assert.Equal(1f, F<float>(move, "speedMultiplier"));
+
+        var grunt = Spawn("Grunt", Far + new Vector3(5f, 0f));
+        var trap = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Hazards/Trap"), grunt.transform.position, Quaternion.identity);
+        TestHost.Frames(2);
+        Assert.Equal(40f, grunt.CurrentHealth);
+        TestHost.Frames(40);
+        Assert.True(trap == null);
+
+        var area = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Effects/PinkyyDamageArea"), grunt.transform.position, Quaternion.identity);
+        ResourceLoader.Populate(area.GetComponent<PlayerDamageArea>(), """{"_damage": 10, "_element": "Fire", "_freezeFrameOnHit": true}""");
+        TestHost.Frames(1);
+        Assert.Equal(0f, Time.timeScale);
+        TestHost.Frames(3);
+        Assert.Equal(30f, grunt.CurrentHealth);
+        Assert.Equal(1f, Time.timeScale);
+
+        TimeController.SlowDown();
+        TestHost.Frames(30);
+        Assert.Equal(0.5f, Time.timeScale);
+        TimeController.ResetSpeed();
+        TestHost.Frames(2);
+        Assert.Equal(1f, Time.timeScale);
+
+        int deaths = 0; // a corpse left on spikes dies once
+        player.OnDeath.AddListener(() => deaths++);
+        GlobalStatsManager.PlayerStats.Health = 15f;
+        Object.Instantiate(Resources.Load<GameObject>("Prefabs/Hazards/Spikes"), player.transform.position, Quaternion.identity);
+        TestHost.Frames(60);
+        Assert.Equal(1, deaths);
     }
 }

@@ -315,7 +315,7 @@ namespace UnityEngine
         }
 
         // ---- instantiate ----
-        internal static Object Instantiate(Object original, Transform parent, bool worldSpace, Vector3? pos, Quaternion? rot)
+        internal static Object Instantiate(Object original, Transform parent, Vector3? pos, Quaternion? rot)
         {
             if (!Object.IsAlive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             if (original is ScriptableObject so)
@@ -340,11 +340,6 @@ namespace UnityEngine
                 t._parent = parent;
                 parent._children.Add(t);
                 if (pos.HasValue) { t.position = pos.Value; t.rotation = rot.Value; }
-                else if (worldSpace)
-                {
-                    t.position = src._transform.position;
-                    t.rotation = src._transform.rotation;
-                }
             }
             else if (pos.HasValue)
             {
@@ -392,7 +387,6 @@ namespace UnityEngine
         internal static void Destroy(Object obj, float t)
         {
             if (ReferenceEquals(obj, null) || obj._destroyed) return;
-            if (obj is GameObject go && t <= 0f) go._pendingDestroy = true;
             _destroyQueue.Add((obj, Time.time + Math.Max(0f, t)));
         }
 
@@ -439,12 +433,12 @@ namespace UnityEngine
             }
         }
 
-        static void ProcessDestroys(bool all)
+        static void ProcessDestroys()
         {
             for (int i = 0; i < _destroyQueue.Count; i++)
             {
                 var (obj, time) = _destroyQueue[i];
-                if (!all && time > Time.time) continue;
+                if (time > Time.time) continue;
                 _destroyQueue.RemoveAt(i--);
                 DestroyNow(obj);
             }
@@ -546,7 +540,7 @@ namespace UnityEngine
             Hook(() => Unity.Entities.World.UpdateSystems());
             RunUpdates(2);
             RunCoroutines(2);
-            ProcessDestroys(false);
+            ProcessDestroys();
         }
 
         static void Hook(Action a)
@@ -761,6 +755,5 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; } = true;
-        public float progress => isDone ? 1f : 0f;
     }
 }

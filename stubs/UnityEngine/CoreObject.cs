@@ -35,22 +35,18 @@ namespace UnityEngine
         public static bool operator !=(Object x, Object y) => !(x == y);
         public static implicit operator bool(Object o) => IsAlive(o);
 
-        public static Object Instantiate(Object original) => Engine.Instantiate(original, null, false, null, null);
-        public static Object Instantiate(Object original, Transform parent) => Engine.Instantiate(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) =>
-            Engine.Instantiate(original, parent, instantiateInWorldSpace, null, null);
+        public static Object Instantiate(Object original) => Engine.Instantiate(original, null, null, null);
+        public static Object Instantiate(Object original, Transform parent) => Engine.Instantiate(original, parent, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-            Engine.Instantiate(original, null, true, position, rotation);
+            Engine.Instantiate(original, null, position, rotation);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) =>
-            Engine.Instantiate(original, parent, true, position, rotation);
-        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original, null, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Instantiate(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            (T)Engine.Instantiate(original, parent, worldPositionStays, null, null);
+            Engine.Instantiate(original, parent, position, rotation);
+        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original, null, null, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Instantiate(original, parent, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            (T)Engine.Instantiate(original, null, true, position, rotation);
+            (T)Engine.Instantiate(original, null, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Engine.Instantiate(original, parent, true, position, rotation);
+            (T)Engine.Instantiate(original, parent, position, rotation);
 
         public static void Destroy(Object obj) => Engine.Destroy(obj, 0f);
         public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
@@ -62,12 +58,10 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject._dontDestroy = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T), false);
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T), includeInactive);
-        public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
-        public static Object FindObjectOfType(Type type, bool includeInactive)
+        public static T FindObjectOfType<T>() where T : Object => FindObjectOfType<T>(false);
+        public static T FindObjectOfType<T>(bool includeInactive) where T : Object
         {
-            foreach (var o in Engine.FindAll(type, includeInactive)) return o;
+            foreach (var o in Engine.FindAll(typeof(T), includeInactive)) return (T)o;
             return null;
         }
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
@@ -77,7 +71,6 @@ namespace UnityEngine
             foreach (var o in Engine.FindAll(typeof(T), includeInactive)) list.Add((T)o);
             return list.ToArray();
         }
-        public static Object[] FindObjectsOfType(Type type) => new List<Object>(Engine.FindAll(type, false)).ToArray();
     }
 
     public sealed class GameObject : Object
@@ -87,7 +80,6 @@ namespace UnityEngine
         internal bool _activeSelf = true;
         internal bool _inScene;
         internal bool _dontDestroy;
-        internal bool _pendingDestroy;
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
         public bool isStatic { get; set; }
@@ -130,18 +122,7 @@ namespace UnityEngine
             foreach (var c in _components) if (type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (var c in _components) if (c.GetType().Name == type) return c;
-            return null;
-        }
         public T[] GetComponents<T>() => Engine.Collect<T>(this, false, false, true).ToArray();
-        public Component[] GetComponents(Type type)
-        {
-            var r = new List<Component>();
-            foreach (var c in _components) if (type.IsInstanceOfType(c)) r.Add(c);
-            return r.ToArray();
-        }
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive)
         {
@@ -201,9 +182,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => _gameObject.GetComponent(type);
-        public Component GetComponent(string type) => _gameObject.GetComponent(type);
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
-        public Component[] GetComponents(Type type) => _gameObject.GetComponents(type);
         public T GetComponentInChildren<T>() => _gameObject.GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => _gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => _gameObject.GetComponentsInChildren<T>(false);

@@ -56,7 +56,7 @@ namespace UnityEngine
     public static class ResourceLoader
     {
         static readonly Dictionary<string, Object> _sceneIds = new Dictionary<string, Object>();
-        static List<GameObject> _deferred;
+        static List<(GameObject go, Ctx ctx)> _deferred;
         static readonly HashSet<string> _missing = new HashSet<string>();
 
         sealed class Ctx
@@ -64,35 +64,40 @@ namespace UnityEngine
             public readonly Dictionary<string, Object> Ids = new Dictionary<string, Object>();
             public readonly List<(object target, JObject fields)> Fills = new List<(object, JObject)>();
             public readonly List<Component> Built = new List<Component>();
-            public bool Scene;
         }
 
         /// <summary>Builds a node as a live, active scene object (ids stay visible to later builds of this scene).</summary>
         public static GameObject Build(string json) => Build(json, null);
         public static GameObject Build(string json, Transform parent)
         {
-            var ctx = new Ctx { Scene = true };
-            var go = BuildTree(JObject.Parse(json), parent, ctx);
+            var ctx = new Ctx();
+            var go = BuildNode(JObject.Parse(json), parent, ctx, null);
             foreach (var kv in ctx.Ids) _sceneIds[kv.Key] = kv.Value;
             if (parent == null || parent.gameObject._inScene) Engine.RegisterTree(go);
-            if (_deferred != null) _deferred.Add(go);
-            else Engine.ActivationChanged(go, false);
+            if (_deferred != null) _deferred.Add((go, ctx));
+            else
+            {
+                Finish(ctx);
+                Engine.ActivationChanged(go, false);
+            }
             return go;
         }
 
-        /// <summary>While a scene builder runs, built objects wake together when it ends (as a loaded scene does).</summary>
-        internal static void BeginScene() => _deferred = new List<GameObject>();
+        /// <summary>While a scene builder runs, fields of built objects are filled (ids of any build resolve) and
+        /// the objects wake together when it ends, as a loaded scene does.</summary>
+        internal static void BeginScene() => _deferred = new List<(GameObject, Ctx)>();
         internal static void EndScene()
         {
             var list = _deferred;
             _deferred = null;
-            foreach (var go in list) if (!go._destroyed) Engine.Activate(go);
+            foreach (var (_, ctx) in list) Finish(ctx);
+            foreach (var (go, _) in list) if (!go._destroyed) Engine.Activate(go);
         }
 
         /// <summary>Fills fields of an existing object from a JSON object of fields ({"ref": id} sees scene build ids).</summary>
         public static void Populate(object target, string fieldsJson)
         {
-            var ctx = new Ctx { Scene = true };
+            var ctx = new Ctx();
             Fill(target, JObject.Parse(fieldsJson), ctx);
         }
 
@@ -108,7 +113,8 @@ namespace UnityEngine
             {
                 var go = new GameObject(j.Value<string>("name") ?? key.Substring(key.LastIndexOf('/') + 1), false);
                 Resources.Register(key, go);
-                BuildTree(j, null, ctx, go);
+                BuildNode(j, null, ctx, go);
+                Finish(ctx);
                 return go;
             }
             Type t = j["$type"] != null ? Engine.FindType((string)j["$type"]) : type;
@@ -128,12 +134,10 @@ namespace UnityEngine
             return so;
         }
 
-        static GameObject BuildTree(JObject node, Transform parent, Ctx ctx, GameObject root = null)
+        static void Finish(Ctx ctx)
         {
-            var go = BuildNode(node, parent, ctx, root);
             foreach (var (target, fields) in ctx.Fills) Fill(target, fields, ctx);
             foreach (var c in ctx.Built) if (!c._destroyed) Engine.Send(c, "OnValidate", null, false);
-            return go;
         }
 
         static GameObject BuildNode(JObject n, Transform parent, Ctx ctx, GameObject go)
@@ -157,19 +161,13 @@ namespace UnityEngine
             if (n["tag"] != null) go.tag = (string)n["tag"];
             if (n["static"] != null) go.isStatic = (bool)n["static"];
             if (n["id"] != null) ctx.Ids[(string)n["id"]] = go;
-            var comps = n["components"] as JArray ?? new JArray();
-            foreach (JObject c in comps)
-            {
-                string tn = (string)c["type"];
-                if (tn == "RectTransform" && !(go._transform is RectTransform)) Engine.AttachComponent(go, typeof(RectTransform));
-            }
-            ApplyTransform(go._transform, n);
-            foreach (JObject c in comps)
+            foreach (JObject c in n["components"] as JArray ?? new JArray())
             {
                 string tn = (string)c["type"];
                 Type t = tn == "Transform" || tn == "RectTransform" ? null : Engine.FindType(tn);
                 Component comp;
-                if (tn == "Transform" || tn == "RectTransform") comp = go._transform;
+                if (tn == "RectTransform" && !(go._transform is RectTransform)) comp = Engine.AttachComponent(go, typeof(RectTransform));
+                else if (tn == "Transform" || tn == "RectTransform") comp = go._transform;
                 else if (n["prefab"] != null && t != null && go.GetComponent(t) != null) comp = go.GetComponent(t);
                 else if (t == null || !typeof(Component).IsAssignableFrom(t) || t.IsAbstract)
                 {
@@ -186,6 +184,7 @@ namespace UnityEngine
                 foreach (RequireComponent rc in comp.GetType().GetCustomAttributes(typeof(RequireComponent), true))
                     foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
                         if (req != null && !req.IsAbstract && go.GetComponent(req) == null) Engine.AttachComponent(go, req);
+            ApplyTransform(go._transform, n);
             if (n["children"] is JArray kids)
                 foreach (JObject k in kids) BuildNode(k, go._transform, ctx, null);
             return go;
@@ -349,7 +348,7 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(Inst))
                 {
                     if (f.IsInitOnly || f.IsLiteral || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-                    if ((f.IsPublic && !f.IsNotSerialized || f.IsDefined(typeof(SerializeField))) && IsSerializable(f.FieldType, 0))
+                    if ((f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute)) || f.IsDefined(typeof(SerializeField))) && IsSerializable(f.FieldType, 0))
                         list.Add(f);
                 }
             _fields[type] = list;

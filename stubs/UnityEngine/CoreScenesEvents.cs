@@ -5,8 +5,6 @@ using System.Reflection;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
-
     public struct Scene
     {
         public string name { get; internal set; }
@@ -19,7 +17,6 @@ namespace UnityEngine.SceneManagement
         static readonly List<string> _order = new List<string>();
         static Scene _active = new Scene { name = "", buildIndex = -1 };
 
-
         /// <summary>Stand-in's own: the code that builds the named scene's objects (the scene file's part).</summary>
         public static void RegisterSceneBuilder(string name, Action builder)
         {
@@ -29,30 +26,25 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => _active;
 
-        public static void LoadScene(int buildIndex) => LoadScene(_order[buildIndex]);
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        /// <summary>Destroys the scene's objects (not DontDestroyOnLoad ones) at once, then runs the scene's builder.</summary>
+        public static void LoadScene(string sceneName)
         {
             if (!_builders.TryGetValue(sceneName, out var builder))
             {
                 Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings.");
                 return;
             }
-            if (mode == LoadSceneMode.Single)
-            {
-                Engine.UnloadScene();
-                ResourceLoader.ClearSceneIds();
-            }
+            Engine.UnloadScene();
+            ResourceLoader.ClearSceneIds();
             _active = new Scene { name = sceneName, buildIndex = _order.IndexOf(sceneName) };
             ResourceLoader.BeginScene();
             try { builder(); }
             catch (Exception e) { Debug.LogException(e); }
             finally { ResourceLoader.EndScene(); }
         }
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        public static AsyncOperation LoadSceneAsync(string sceneName)
         {
-            LoadScene(sceneName, mode);
+            LoadScene(sceneName);
             return new AsyncOperation();
         }
     }

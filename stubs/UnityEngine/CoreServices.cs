@@ -53,7 +53,6 @@ namespace UnityEngine
         }
     }
 
-
     public static class Application
     {
         static string _dataPath;

@@ -157,11 +157,3 @@ namespace UnityEngine.UI
         public int constraintCount { get => m_ConstraintCount; set => m_ConstraintCount = Mathf.Max(1, value); }
     }
 }
-
-namespace UnityEngine.UIElements
-{
-    /// <summary>Placeholder so `using UnityEngine.UIElements;` (RuntimeWeapon.cs) resolves; UI Toolkit is not used.</summary>
-    public class VisualElement
-    {
-    }
-}

@@ -1,0 +1,140 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using TMPro;
+using Xunit;
+
+public class LootTests
+{
+    static LevelManager Level => Object.FindObjectOfType<LevelManager>();
+
+    static List<LootDropBehaviour> Actors => Level.AllEnemies.Concat(Level.AllChests).ToList();
+
+    static int Units(IEnumerable<LootBase> loot, string ingredient) =>
+        loot.OfType<LootIngredient>().Where(l => l.Sheet.name == ingredient).Sum(l => l.Amount);
+
+    static List<LootBase> Dropped() => Object.FindObjectsOfType<DropBehaviour>().Select(d => d.LootBase).ToList();
+
+    [Fact]
+    public void StageLootIsSplitOverEnemiesAndChests()
+    {
+        GameplayTests.Start();
+        var actors = Actors;
+        Assert.Equal(6, actors.Count);
+        Assert.All(actors, a => Assert.Equal(actors[0].Currencies, a.Currencies));
+        Assert.InRange(actors[0].Currencies[0], 20 / 6, 29 / 6);
+        Assert.InRange(actors[0].Currencies[1], 30 / 6, 49 / 6);
+        Assert.Equal(0, actors[0].Currencies[2]);
+        var loot = actors.SelectMany(a => a.LootsToDrop).ToList();
+        Assert.InRange(Units(loot, "Scrap"), 3, 5);
+        Assert.InRange(Units(loot, "Circuit"), 0, 2);
+        Assert.All(loot.OfType<LootRecipe>(), r => Assert.Equal("Railgun", r.Weapon.name));
+    }
+
+    static bool Shows(string id, string text) =>
+        ((GameObject)ResourceLoader.SceneObject(id)).GetComponentsInChildren<TextMeshProUGUI>().Any(t => t.text == text);
+
+    [Fact]
+    public void DyingEnemyDropsLootThatIsPickedUpWithToasts()
+    {
+        var player = GameplayTests.Start();
+        var enemy = GameplayTests.NearEnemy(player, new Vector3(1.5f, 0));
+        var actor = enemy.GetComponent<LootDropBehaviour>();
+        var currencies = actor.Currencies.ToArray();
+        var items = actor.LootsToDrop.ToList();
+        var stats = GlobalStatsManager.PlayerStats;
+        stats.CurrentAmmo[1] = 0;
+        GameplayTests.Kill(enemy);
+        Assert.Equal(ECurrencyType.Allegiance, Assert.IsType<LootCurrency>(Dropped().Single()).CurrencyType);
+        TestHost.Frames(90);
+
+        var got = GlobalLootManager.CurrentCollectedLoot;
+        Assert.Empty(Object.FindObjectsOfType<DropBehaviour>());
+        Assert.Equal(currencies[1], got.OfType<LootCurrency>().Single(c => c.CurrencyType == ECurrencyType.SoftCurrency).Amount);
+        Assert.Equal(currencies[0], got.OfType<LootCurrency>().Single(c => c.CurrencyType == ECurrencyType.Allegiance).Amount);
+        Assert.All(items, i => Assert.Contains(i, got));
+        Assert.Equal(15, stats.CurrentAmmo[1]);
+        Assert.True(Shows("bounty", "+" + currencies[1]) && Shows("rebel", "+" + currencies[0]));
+
+        stats.Health = stats.MaxHealth / 2;
+        var medkit = Object.Instantiate(GlobalLootManager.DropObjectModel, player.transform.position, Quaternion.identity).GetComponent<DropBehaviour>();
+        medkit.SetLootBase(new LootMedkit());
+        medkit.StartDrop();
+        TestHost.Frames(60);
+        Assert.Equal(stats.MaxHealth * 0.8f, stats.Health, 3);
+        Assert.False(((GameObject)ResourceLoader.SceneObject("bounty")).activeSelf);
+    }
+
+    static List<int> Amounts(ECurrencyType type) =>
+        GlobalLootManager.CurrentCollectedLoot.OfType<LootCurrency>().Where(c => c.CurrencyType == type).Select(c => c.Amount).ToList();
+
+    [Fact]
+    public void HoldingByAChestOpensItAndItDropsItsLootInChunks()
+    {
+        var player = GameplayTests.Start();
+        var chest = Level.AllChests[0];
+        chest.SetCurrency(1, 120);
+        player.transform.position = chest.transform.position;
+        TestHost.Frames(15);
+        var indicator = Object.FindObjectOfType<InteractionCanvas>().GetComponentsInChildren<UnityEngine.UI.Image>().Single();
+        Assert.InRange(indicator.fillAmount, 0.3f, 0.7f);
+        Assert.Empty(Dropped());
+        TestHost.Frames(20);
+        Assert.False(chest.GetComponentInChildren<InteractionBehaviour>(true).gameObject.activeSelf);
+        TestHost.Frames(90);
+        Assert.Equal(new[] { 50, 50, 20 }, Amounts(ECurrencyType.SoftCurrency));
+        Assert.All(chest.LootsToDrop, i => Assert.Contains(i, GlobalLootManager.CurrentCollectedLoot));
+    }
+
+    [Fact]
+    public void EndChestDropsTheEndLootThatIsKeptAfterTheRun()
+    {
+        var player = GameplayTests.Start();
+        var sections = Object.FindObjectsOfType<SectionManager>(true).OrderBy(s => s.transform.parent.position.x).ToArray();
+        sections[0].Enemies.ForEach(GameplayTests.Kill);
+        TestHost.Frames(1);
+        GameplayTests.EnterPortal(player);
+        sections[1].Enemies.ForEach(GameplayTests.Kill);
+        TestHost.Frames(10);
+        var chest = Object.FindObjectsOfType<LootDropBehaviour>().Single(c => c.name.StartsWith("EndChest"));
+        Assert.Equal(new[] { 50, 100, 0 }, chest.Currencies);
+        Assert.InRange(Units(chest.LootsToDrop, "Circuit"), 2, 3);
+        Assert.InRange(Units(chest.LootsToDrop, "FireCore"), 0, 1);
+
+        var save = GlobalStatsManager.PlayerSave;
+        var before = new[] { ECurrencyType.Allegiance, ECurrencyType.SoftCurrency, ECurrencyType.HardCurrency }.Select(save.GetCurrencyValue).ToArray();
+        before[0] -= Amounts(ECurrencyType.Allegiance).Sum();
+        player.transform.position = chest.transform.position;
+        TestHost.Frames(200);
+        var soft = Amounts(ECurrencyType.SoftCurrency).Sum();
+        var hard = Amounts(ECurrencyType.HardCurrency).Sum();
+        var allegiance = Amounts(ECurrencyType.Allegiance).Sum();
+        Assert.True(soft >= 100 && allegiance >= 50, $"{soft} {allegiance}");
+        Assert.Equal(before[0] + allegiance, save.GetCurrencyValue(ECurrencyType.Allegiance));
+        Assert.Equal(before[1], save.GetCurrencyValue(ECurrencyType.SoftCurrency));
+
+        GlobalLootManager.OperateCurrentLoot();
+        Assert.Empty(GlobalLootManager.CurrentCollectedLoot);
+        Assert.Equal(before[0] + allegiance, save.GetCurrencyValue(ECurrencyType.Allegiance));
+        Assert.Equal(before[1] + soft, save.GetCurrencyValue(ECurrencyType.SoftCurrency));
+        Assert.Equal(before[2] + hard, save.GetCurrencyValue(ECurrencyType.HardCurrency));
+    }
+
+    [Fact]
+    public void AmmoDropsByNeedAndRecipesOnlyForLockedWeapons()
+    {
+        GameplayTests.Start();
+        var manager = Object.FindObjectOfType<LevelLootManager>();
+        Assert.Empty(manager.GetAmmoAndMedkitToDrop());
+        for (int i = 0; i < 3; i++) GlobalStatsManager.PlayerStats.CurrentAmmo[i] = 0;
+        Assert.Equal(3, manager.GetAmmoAndMedkitToDrop().OfType<LootAmmo>().Count());
+
+        var chest = Level.AllChests[1];
+        chest.LootsToDrop.Clear();
+        var sheets = CollectionsCache.WeaponSheetCollection.Weapons;
+        chest.AddWeaponToDrop(sheets.First(w => w.name == "Pistol"), 1);
+        Assert.Empty(chest.LootsToDrop);
+        chest.AddWeaponToDrop(sheets.First(w => w.name == "Railgun"), 1);
+        Assert.Single(chest.LootsToDrop.OfType<LootRecipe>());
+    }
+}
