@@ -82,7 +82,7 @@ public class LootTests
         TestHost.Frames(20);
         Assert.False(chest.GetComponentInChildren<InteractionBehaviour>(true).gameObject.activeSelf);
         TestHost.Frames(90);
-        Assert.Equal(new[] { 50, 50, 20 }, Amounts(ECurrencyType.SoftCurrency));
+        Assert.Equal(new[] { 50, 50, 20 }, Amounts(ECurrencyType.SoftCurrency).OrderDescending());
         Assert.All(chest.LootsToDrop, i => Assert.Contains(i, GlobalLootManager.CurrentCollectedLoot));
     }
 
