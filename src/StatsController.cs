@@ -270,7 +270,7 @@ public class StatsController : MonoBehaviour
 
         if (_data)
         {
-            if (!_data.CanTakeDamage.Free || !Invulnerable.Free)
+            if (!_data.CanTakeDamage.Free)
             {
                 return;
             }

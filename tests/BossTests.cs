@@ -77,7 +77,7 @@ public class BossTests
         var boss = StartBoss<BossAIController>(0);
         var col = boss.GetComponent<Collider2D>();
         Assert.True(Until(() => !col.enabled, 1000, 0.1f)); // energy empty, armour left: defense
-        TestHost.Frames(16, 0.1f);
+        Assert.True(Until(() => Live<AIEntity>().Any(), 16, 0.1f)); // looked at as they appear: then they walk off
         var first = Live<AIEntity>();
         Assert.Equal(2, first.Length);
         foreach (var x in new[] { -3f, 3f })

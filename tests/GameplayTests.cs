@@ -136,17 +136,30 @@ public class GameplayTests
     }
 
     [Fact]
-    public void RaffBlastKnocksEnemiesBack()
+    public void RaffBlastKnocksEnemiesBackAndStopsProjectiles()
     {
         var player = Start(2);
         var enemy = NearEnemy(player, new Vector3(2.2f, 0));
         var push = Vector2.zero;
         enemy.Stats.OnKnockback.AddListener(v => push = v);
+        Shoot(player.transform.position - new Vector3(3f, 0f), Vector2.right);
+        var health = player.Stats.CurrentHealth;
         Evade();
         Assert.False(player.CanMove.Free);
         TestHost.Frames(24, 1f / 60);
         Assert.True(push.x > 0f, push.ToString());
         Assert.True(player.CanMove.Free);
+        Assert.Equal(health, player.Stats.CurrentHealth);
+    }
+
+    /// <summary>An enemy rifle's shot from the projectile pool, as an enemy's weapon fires it.</summary>
+    private static void Shoot(Vector3 origin, Vector2 direction)
+    {
+        var shot = ProjectilesManager.Instance.GetProjectile(Resources.Load<GameObject>("Prefabs/Projectiles/EnemyBullet"));
+        shot.transform.parent = null;
+        shot.SetActive(true);
+        var rifle = new RuntimeWeapon(Resources.Load<WeaponSheet>("Weapons/Sheets/EnemyRifle"), true);
+        shot.GetComponent<ProjectileBase>().StartBehaviour(new DamageInfo(rifle, false, false, false), origin, direction);
     }
 
     [Fact]
@@ -160,7 +173,8 @@ public class GameplayTests
         Assert.Equal(1f, Time.timeScale);
         Assert.True(player.CanMove.Free && player.CanTakeDamage.Free);
         var health = player.Stats.CurrentHealth;
-        player.Stats.TakeDamage(new DamageInfo(10, 0, false, false, 1, 0, 0, false, EElement.Fire, 0), Vector2.zero, Vector2.zero);
+        Shoot(player.transform.position - new Vector3(2f, 0f), Vector2.right);
+        TestHost.Frames(15);
         Assert.Equal(health, player.Stats.CurrentHealth);
         TestHost.Frames(150);
         Assert.True(player.Stats.Invulnerable.Free);

@@ -17,6 +17,14 @@ public static class TestHost
         Directory.CreateDirectory(DataDir);
         Application.SetPersistentDataPath(DataDir);
         Scenes.Register();
+        // GlobalStatsManager seeds Random from the clock once; each scene starts from the same draws instead.
+        foreach (var (name, build) in new (string, Action)[] { ("MainMenu", MainMenuScene.Build), ("Gameplay", GameplayScene.Build), ("Cutscene", CutsceneScene.Build) })
+            SceneManager.RegisterSceneBuilder(name, () =>
+            {
+                System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(GlobalStatsManager).TypeHandle);
+                UnityEngine.Random.InitState(1);
+                build();
+            });
     }
 
     public static void Load(string scene, int frames = 1)

@@ -599,11 +599,13 @@ namespace UnityEngine
     {
         static float _fixedTimeAcc;
         static bool _inFixed;
-        static float _deltaTime, _time, _fixedTime;
+        static float _deltaTime;
+        static double _time, _fixedTime; // double as in Unity, so waits don't drift as the run gets long
         public static float timeScale { get; set; } = 1f;
         public static float deltaTime => _inFixed ? fixedDeltaTime : _deltaTime;
-        public static float time => _inFixed ? _fixedTime : _time;
-        public static float fixedTime => _fixedTime;
+        public static double timeAsDouble => _inFixed ? _fixedTime : _time;
+        public static float time => (float)timeAsDouble;
+        public static float fixedTime => (float)_fixedTime;
         public static float unscaledDeltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -648,7 +650,7 @@ namespace UnityEngine
         internal readonly IEnumerator _root;
         internal readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         internal object _wait;
-        internal float _waitUntil;
+        internal double _waitUntil;
         internal bool _done;
         internal int _yieldFrame;
 
@@ -665,7 +667,7 @@ namespace UnityEngine
             if (phase != 0 || Time.frameCount <= _yieldFrame) return false;
             switch (_wait)
             {
-                case WaitForSeconds _: return Time.time >= _waitUntil;
+                case WaitForSeconds _: return Time.timeAsDouble >= _waitUntil;
                 case Coroutine c: return c._done;
                 case AsyncOperation op: return op.isDone;
                 default: return true;
@@ -699,7 +701,7 @@ namespace UnityEngine
                 if (y is IEnumerator nested) { _stack.Push(nested); continue; }
                 _wait = y;
                 _yieldFrame = Time.frameCount;
-                if (y is WaitForSeconds ws) _waitUntil = Time.time + ws._seconds;
+                if (y is WaitForSeconds ws) _waitUntil = Time.timeAsDouble + ws._seconds;
                 return;
             }
         }
