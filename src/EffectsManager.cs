@@ -22,7 +22,7 @@ public class EffectsManager : MonoBehaviour
     private Dictionary<EffectData, ObjectPool<EffectControllerBase>> _pools = new Dictionary<EffectData, ObjectPool<EffectControllerBase>>();
 
     /// <summary>
-    /// The scene's manager, or a new one when the scene has none.
+    /// The scene's manager.
     /// </summary>
     public static EffectsManager Instance
     {
@@ -31,11 +31,6 @@ public class EffectsManager : MonoBehaviour
             if (_instance == null)
             {
                 _instance = FindObjectOfType<EffectsManager>();
-            }
-
-            if (_instance == null)
-            {
-                _instance = new GameObject(nameof(EffectsManager)).AddComponent<EffectsManager>();
             }
 
             return _instance;
