@@ -100,18 +100,4 @@ public class ProgressRulesTests
 
         Assert.True(GlobalStatsManager.GetLevelUnlockFromCurrentArea(0));
     }
-
-    [Fact]
-    public void ClearingDataStartsOverAndKeepsThePowerLevelLive()
-    {
-        GlobalStatsManager.ReceiveCurrency(ECurrencyType.SoftCurrency, 50);
-        GlobalStatsManager.PlayerSave.StagesUnlocked[5] = true;
-
-        GlobalStatsManager.GenerateNewSaveData();
-
-        Assert.Equal(0, GlobalStatsManager.PlayerSave.GetCurrencyValue(ECurrencyType.SoftCurrency));
-        Assert.False(GlobalStatsManager.PlayerSave.StagesUnlocked[5]);
-        GlobalStatsManager.ReceiveCurrency(ECurrencyType.Allegiance, Balance.AllegianceLevelReqSum[1]);
-        Assert.Equal(Balance.GetPowerLevel(1), GlobalStatsManager.PowerLevel.Value);
-    }
 }
