@@ -8,9 +8,7 @@ namespace UnityEngine
         public Collider2D collider { get; set; }
         public Vector2 point { get; set; }
         public Vector2 normal { get; set; }
-        public Vector2 centroid { get; set; }
         public float distance { get; set; }
-        public float fraction { get; set; }
         public Transform transform => collider != null ? collider.transform : null;
         public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
 
@@ -267,7 +265,6 @@ namespace UnityEngine
                     Vector2 away = origin - closest;
                     hit.point = radius > 0f ? closest : origin;
                     hit.normal = dir != Vector2.zero ? -dir : (away.sqrMagnitude > 0f ? away.normalized : Vector2.zero);
-                    hit.centroid = origin;
                     hit.distance = 0f;
                 }
                 else
@@ -276,13 +273,11 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    hit.centroid = origin + dir * t;
-                    hit.point = hit.centroid - normal * radius;
+                    hit.point = origin + dir * t - normal * radius;
                     hit.normal = normal;
                     hit.distance = t;
                 }
                 hit.collider = c;
-                hit.fraction = float.IsInfinity(maxDistance) || maxDistance <= 0f ? 0f : hit.distance / maxDistance;
                 hits.Add(hit);
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));

@@ -48,13 +48,10 @@ namespace UnityEngine.UI
 
         public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
 
-        /// <summary>A left click on an active, interactable button invokes onClick (hosts/tests call this to click).</summary>
+        /// <summary>A click on an active, interactable button invokes onClick (hosts/tests call this to click).</summary>
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData == null || eventData.button == PointerEventData.InputButton.Left)
-            {
-                Press();
-            }
+            Press();
         }
 
         public virtual void OnSubmit(BaseEventData eventData)
