@@ -5,9 +5,12 @@ public static class GameplayScene
 {
     public static void Build()
     {
+        // The stage named on the command line is for the first load only, picked with its area as the map does.
         if (Scenes.Stage >= 0)
         {
+            GlobalStatsManager.SelectArea(Scenes.Stage / 11);
             GlobalStatsManager.SelectedStage = GlobalStatsManager.AllStages[Scenes.Stage];
+            Scenes.Stage = -1;
         }
 
         SceneKit.Build("""

@@ -6,7 +6,7 @@ public static class Scenes
 {
     public const string First = "MainMenu";
 
-    /// <summary>Stage index for a Gameplay scene started from the command line (-1: the selected stage).</summary>
+    /// <summary>Stage index from the command line for the first Gameplay scene (-1: the selected stage).</summary>
     public static int Stage = -1;
 
     public static void Register()

@@ -64,7 +64,7 @@ public static class GlobalStatsManager
     public static bool GetLevelCompleteFromCurrentArea(int stageIndex)
     {
         int id = _selectedAreaIndex * 11 + stageIndex;
-        return _playerSave.StagesUnlocked[(id + 1)];
+        return id + 1 < _playerSave.StagesUnlocked.Count && _playerSave.StagesUnlocked[(id + 1)];
     }
 
     public static bool GetLevelUnlockFromCurrentArea(int stageIndex)

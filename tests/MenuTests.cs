@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using FMODUnity;
 using Frictionless;
@@ -266,6 +267,31 @@ public class MenuTests
         Assert.False(GlobalStatsManager.GetAreaUnlocked(2));
         GlobalStatsManager.SaveGame();
         Assert.True(JsonUtility.FromJson<PlayerSave>(System.IO.File.ReadAllText(Application.persistentDataPath + "/ppd.rhr")).AreasUnlocked[1]);
+    }
+
+    [Fact]
+    public void TheHostsStageIsForTheFirstLoadWithItsAreaAndArea4ListsItsStages()
+    {
+        // Started on the area-3 boss stage, as `Gameplay 600 32` does: its win opens area 4.
+        FreshMenu();
+        Scenes.Stage = 32;
+        TestHost.Load("Gameplay", 2);
+        Raise(new AllEnemiesDefeated());
+        for (int i = 0; i < 300 && Object.FindObjectOfType<EndgameScreenManager>() == null; i++) TestHost.Frames(1);
+        TestHost.Frames(2);
+        Click(Object.FindObjectsOfType<Button>().First(b => b.name == "Confirm"));
+        Assert.Equal(new[] { true, false, false, true }, GlobalStatsManager.PlayerSave.AreasUnlocked);
+        OpenArea(3);
+        Assert.True(Go("area3").activeSelf && Go("stageList").activeSelf);
+        Assert.All(Enumerable.Range(0, 11), i => Assert.True(Go("gate" + i).activeSelf && !Go("done" + i).activeSelf));
+
+        // A stage picked in the menu is the one played.
+        GlobalStatsManager.PlayerSave.StagesUnlocked[1] = true;
+        Click(F<Button>(Go("levelScreen").GetComponent<LevelScreenController>(), "_areaBack"));
+        Click("areaButton0");
+        Click("stage1");
+        Click(Object.FindObjectsOfType<Button>().First(b => b.name == "playButton"));
+        Assert.Equal(("Gameplay", GlobalStatsManager.AllStages[1]), (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, GlobalStatsManager.SelectedStage));
     }
 
     [Fact]
