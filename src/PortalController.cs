@@ -21,6 +21,8 @@ public class PortalController : MonoBehaviour
     /// </summary>
     public void ActivatePortal()
     {
+        if (!_canBeActivate)
+            return;
         _canBeActivate = false;
 
         GameplaySceneInitializer.Instance.PlayerData.Movement.SetMovementDirection(Vector2.zero);

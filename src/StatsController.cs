@@ -441,7 +441,7 @@ public class StatsController : MonoBehaviour
         EffectsManager.Instance.PlayEffect(_onHealEffect, effectParameters,
             EEffectType.oneShot);
 
-        OnTakeDamage.Invoke(-recover / _health.CurrentHealth());
+        OnStart.Invoke(_health.HealthPercentage());
     }
 
     private int CalculateDamage(DamageInfo damageInfo)

@@ -209,6 +209,10 @@ public class GameplayTests
         EnterPortal(player);
         Assert.Equal(sections[1].PlayerStartPosition, player.transform.position);
         Assert.True(player.CanMove.Free);
+        // The used portal, walked into again, takes the player nowhere.
+        EnterPortal(player);
+        Assert.Equal(sections[0].PortalSpawnPosition, player.transform.position);
+        Assert.True(player.CanMove.Free);
         Assert.All(sections[1].Enemies, e => Assert.True(e.gameObject.activeSelf));
 
         sections[1].Enemies.ForEach(Kill);

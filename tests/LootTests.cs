@@ -59,9 +59,15 @@ public class LootTests
         stats.Health = stats.MaxHealth / 2;
         var medkit = Object.Instantiate(GlobalLootManager.DropObjectModel, player.transform.position, Quaternion.identity).GetComponent<DropBehaviour>();
         medkit.SetLootBase(new LootMedkit());
+        var animator = player.GetComponentInChildren<Animator>();
+        animator.ResetTrigger("Hit");
+        FMODUnity.RuntimeManager.OneShots.Clear();
         medkit.StartDrop();
         TestHost.Frames(60);
         Assert.Equal(stats.MaxHealth * 0.8f, stats.Health, 3);
+        // A heal is no hurt: no hurt sound, no hit reaction.
+        Assert.DoesNotContain(FMODUnity.RuntimeManager.OneShots, p => p.EndsWith("/Hurt") || p.EndsWith("/Hit"));
+        Assert.False(animator.IsTriggerSet("Hit"));
         Assert.False(((GameObject)ResourceLoader.SceneObject("bounty")).activeSelf);
     }
 
