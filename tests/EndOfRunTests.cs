@@ -104,7 +104,8 @@ public class EndOfRunTests
         Assert.InRange(shown - finished, 2.99f, 3.05f);
         TestHost.Frames(2);
         Assert.Single(Object.FindObjectsOfType<EndGamePlayerLostScreen>());
-        Assert.Null(Object.FindObjectOfType<EndgameScreenManager>());
+        Assert.Contains(RuntimeManager.Playing, e => e.Path == SoundConfiguration.DefeatMusic && e.IsPlaying);
+        Assert.Contains(Object.FindObjectsOfType<TextMeshProUGUI>(), t => t.text == RosettaStone.Interpret("MissionFailed"));
         Assert.Contains(Debug.History, l => l.Contains("LevelFail level:0 mode:story"));
 
         Click(button);
@@ -178,12 +179,20 @@ public class EndOfRunTests
     }
 
     [Fact]
-    public void BossWinOpensTheNextAreaOnTheMap()
+    public void OnlyABossWinOpensTheNextAreaOnTheMap()
     {
         GlobalStatsManager.GenerateNewSaveData();
         GlobalStatsManager.SelectArea(0);
         int next = GlobalStatsManager.AllAreas[1].AreaID;
+        LoadingManager.GoToGameplay(GlobalStatsManager.AllStages[10]);
+        TestHost.Frames(1);
+        var player = GameplaySceneInitializer.Instance.PlayerData;
+        player.Stats.TakeDamage(Lethal, player.transform.position, Vector2.right);
+        Until(() => Object.FindObjectOfType<EndGamePlayerLostScreen>() != null);
+        TestHost.Frames(2);
+        Click("BackToMenu");
         Assert.False(GlobalStatsManager.GetAreaUnlocked(next));
+
         LoadingManager.GoToGameplay(GlobalStatsManager.AllStages[10]);
         TestHost.Frames(1);
         WinNow();
@@ -200,13 +209,12 @@ public class EndOfRunTests
         Assert.Contains(RuntimeManager.Playing, e => e.Path == "event:/Music/Cutscene" && e.IsPlaying);
         var text = Object.FindObjectOfType<TextMeshLocalizer>().GetComponent<TextMeshProUGUI>();
         Assert.Equal(RosettaStone.Interpret("Subtitle1"), text.text);
-        // The cutscene's animation keys the subtitle index.
-        ResourceLoader.Populate(Object.FindObjectOfType<CutsceneSubtitles>(), """{"_currentSubtitle": 1}""");
-        TestHost.Frames(1);
-        Assert.Equal(RosettaStone.Interpret("Subtitle2"), text.text);
-        TestHost.Frames(200);
+        // The cutscene's animation keys the subtitle index: the next lines follow in turn.
+        Until(() => text.text == RosettaStone.Interpret("Subtitle2"), 100);
+        Until(() => text.text == RosettaStone.Interpret("Subtitle3"), 100);
+        TestHost.Frames(50);
         Assert.Equal("Cutscene", Scene);
-        TestHost.Frames(40);
+        TestHost.Frames(10);
         Assert.Equal("MainMenu", Scene);
 
         TestHost.Load("Cutscene", 2);

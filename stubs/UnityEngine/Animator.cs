@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animator and animator controller assets: keeps parameters and the state last played; plays nothing.
+// Stand-in for UnityEngine.Animator, animator controller assets and animation clips: keeps parameters and the state last played; plays only a clip that keys a serialized int field.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -23,11 +23,24 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get => m_Controller; set => m_Controller = value; }
     }
 
+    /// <summary>Stand-in's own: the clip of a controller's default state, as the scene gives it: sets a serialized int
+    /// field of a component on the animator's object to each key's value from the key's time on.</summary>
+    [System.Serializable]
+    public class AnimationClip
+    {
+        public string component;
+        public string field;
+        public Keyframe[] keys;
+    }
+
     public class Animator : Behaviour
     {
         [SerializeField] private RuntimeAnimatorController m_Controller;
         [SerializeField] private float m_Speed = 1f;
         [SerializeField] private bool m_ApplyRootMotion;
+        /// <summary>Stand-in's own: the clip played from the first frame (none: nothing plays).</summary>
+        [SerializeField] private AnimationClip m_Clip;
+        private float _clipTime;
 
         private readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
         private readonly Dictionary<string, int> _ints = new Dictionary<string, int>();
@@ -86,6 +99,17 @@ namespace UnityEngine
             CurrentStateLayer = layer < 0 ? 0 : layer;
             CurrentStateTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
             _history.Add(stateName);
+        }
+
+        // Animations are applied after Update, as Unity does.
+        private void LateUpdate()
+        {
+            if (m_Clip == null || m_Clip.keys == null || m_Clip.keys.Length == 0) return;
+            _clipTime += Time.deltaTime * m_Speed;
+            Component target = GetComponent(Engine.FindType(m_Clip.component));
+            var field = (System.Reflection.FieldInfo)SerialRules.FindMember(target.GetType(), m_Clip.field);
+            foreach (Keyframe key in m_Clip.keys)
+                if (key.time <= _clipTime) field.SetValue(target, (int)key.value);
         }
 
         public void Rebind()
