@@ -301,6 +301,7 @@ public class BossDucanTankWeaponController : WeaponsController
 
         _data.CanTakeDamage.Block(CHANGE_STATE);
         _bossAnimator.ResetTrigger(HIT);
+        _bossAnimator.SetBool(HIDE, false);
 
         if(changeGraphics)
         {

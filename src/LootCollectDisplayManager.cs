@@ -61,6 +61,7 @@ public class LootCollectDisplayManager : MonoBehaviour
         if (_currentList.ContainsKey(key))
         {
             var textInstance = _currentList[key];
+            textInstance.Object.SetActive(true);
             var guiController = textInstance.Object.GetComponentInChildren<GameplatLootDisplay>();
 
             textInstance.AddValue(value);

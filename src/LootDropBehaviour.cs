@@ -104,7 +104,8 @@ public class LootDropBehaviour : MonoBehaviour
 
     public void DropSpecial()
     {
-        
+        ResetDrop();
+        DropResources();
     }
 
 

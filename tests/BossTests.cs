@@ -113,6 +113,7 @@ public class BossTests
 
         Assert.True(Until(() => { Hit(boss, 10); return stats.HealthPercentage < 0.6f; }));
         Assert.Equal("ChangeStage", anim.CurrentState);
+        Assert.True(Until(() => Live<DropBehaviour>().Length == 6, 60)); // the stage change's ammo, two per equipped weapon
         var health = stats.HealthPercentage;
         Hit(boss, 10);
         Assert.Equal(health, stats.HealthPercentage);
@@ -199,6 +200,11 @@ public class BossTests
         Assert.Equal("ChangeStageLoop", anim.CurrentState);
         Assert.False(data.CanTakeDamage.Free);
         Assert.True(Until(() => boss.CurrentStageIndex == 1 && anim.CurrentState == "ChangeElement"));
+        var drops = Live<DropBehaviour>();
+        Assert.Equal(6, drops.Length); // the stage change's ammo
+        Player.transform.position = drops[0].transform.position; // the room's walls stay out of the attractor
+        Assert.True(Until(() => Live<DropBehaviour>().Length == 0, 90));
+        Assert.Equal(6, GlobalLootManager.CurrentCollectedLoot.OfType<LootAmmo>().Count());
         Assert.True(Until(() => { Hit(boss, 10); return !stats.Alive; }));
         Assert.Equal("Death", anim.CurrentState);
         Assert.True(PortalOpen);

@@ -69,6 +69,24 @@ public class LootTests
         Assert.DoesNotContain(FMODUnity.RuntimeManager.OneShots, p => p.EndsWith("/Hurt") || p.EndsWith("/Hit"));
         Assert.False(animator.IsTriggerSet("Hit"));
         Assert.False(((GameObject)ResourceLoader.SceneObject("bounty")).activeSelf);
+
+        // Ammo kinds share one toast: one kind's timer hides it, the other kind's next pick-up shows it again.
+        DropAt(player, new LootAmmo(EAmmoType.medium, 15));
+        TestHost.Frames(60);
+        DropAt(player, new LootAmmo(EAmmoType.heavy, 15));
+        TestHost.Frames(50);
+        DropAt(player, new LootAmmo(EAmmoType.heavy, 15));
+        TestHost.Frames(30);
+        var toast = player.GetComponentInChildren<GameplatLootDisplay>(true);
+        Assert.True(toast.gameObject.activeSelf);
+        Assert.Contains(toast.GetComponentsInChildren<TextMeshProUGUI>(), t => t.text == "+30");
+    }
+
+    static void DropAt(Component player, LootBase loot)
+    {
+        var drop = Object.Instantiate(GlobalLootManager.DropObjectModel, player.transform.position, Quaternion.identity).GetComponent<DropBehaviour>();
+        drop.SetLootBase(loot);
+        drop.StartDrop();
     }
 
     static List<int> Amounts(ECurrencyType type) =>
