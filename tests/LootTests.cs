@@ -57,12 +57,10 @@ public class LootTests
         Assert.True(Shows("bounty", "+" + currencies[1]) && Shows("rebel", "+" + currencies[0]));
 
         stats.Health = stats.MaxHealth / 2;
-        var medkit = Object.Instantiate(GlobalLootManager.DropObjectModel, player.transform.position, Quaternion.identity).GetComponent<DropBehaviour>();
-        medkit.SetLootBase(new LootMedkit());
         var animator = player.GetComponentInChildren<Animator>();
         animator.ResetTrigger("Hit");
         FMODUnity.RuntimeManager.OneShots.Clear();
-        medkit.StartDrop();
+        DropAt(player, new LootMedkit());
         TestHost.Frames(60);
         Assert.Equal(stats.MaxHealth * 0.8f, stats.Health, 3);
         // A heal is no hurt: no hurt sound, no hit reaction.
