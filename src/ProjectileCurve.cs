@@ -59,7 +59,7 @@ public class ProjectileCurve : ProjectileBase
         float x = _positionX.Evaluate(_stepScaleX * completion) * _valueScaleX;
         float y = _positionY.Evaluate(_stepScaleY * completion) * _valueScaleY;
         
-        Vector2 normalX = new Vector2(-Direction.y, Direction.x);
+        Vector2 normalX = new Vector2(-Direction.y, Direction.x).normalized;
 
         if (_localSimulation)
         {

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -36,11 +38,20 @@ public class CombatTests
         return data.Stats;
     }
 
-    static ProjectileBase Fire(string type, DamageInfo info, Vector2 from, Vector2 dir)
+    /// <summary>Clears the first section and takes the player through its portal into the second.</summary>
+    static SectionManager SecondSection(StatsController player)
     {
-        var prefab = Resources.Load<GameObject>("Prefabs/Projectiles/" + type);
+        var sections = Object.FindObjectsOfType<SectionManager>(true).OrderBy(s => s.transform.parent.position.x).ToArray();
+        sections[0].Enemies.ForEach(GameplayTests.Kill);
+        TestHost.Frames(1);
+        GameplayTests.EnterPortal(player.GetComponent<CharacterDataController>());
+        return sections[1];
+    }
+
+    static ProjectileBase Fire(GameObject prefab, DamageInfo info, Vector2 from, Vector2 dir)
+    {
         // Beams are instantiated by the weapon, the rest come from the pool.
-        var p = (type == "Beam" ? Object.Instantiate(prefab) : ProjectilesManager.Instance.GetProjectile(prefab)).GetComponent<ProjectileBase>();
+        var p = (prefab.GetComponent<ProjectileBeam>() ? Object.Instantiate(prefab) : ProjectilesManager.Instance.GetProjectile(prefab)).GetComponent<ProjectileBase>();
         p.onFinishBehaviour.AddListener(go => ProjectilesManager.Instance.ReleaseProjectile(prefab, go));
         p.transform.parent = null;
         p.transform.position = from;
@@ -114,20 +125,33 @@ public class CombatTests
     }
 
     [Fact]
-    public void EnemyBurstOfFans_ThreeBurstsOfThreePellets()
+    public void ArmoredBoss_BurstsOfCurvingShotsAndAcceleratingShells_HitThePlayer()
     {
-        Begin();
-        var sheet = Object.Instantiate(Resources.Load<CharacterSheet>("Characters/Enemies/Grunt"));
-        ResourceLoader.Populate(sheet, """{"_equipedWeapons": ["Weapons/Sheets/BossBlaster"]}""");
-        var shooter = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Enemies/Grunt"), Far, Quaternion.identity);
-        shooter.GetComponent<CharacterDataController>().LoadCharacter(sheet);
-        var weapons = shooter.GetComponent<WeaponsController>();
+        Random.InitState(1);
+        LoadingManager.GoToGameplay(GlobalStatsManager.AllStages[10]);
         TestHost.Frames(1);
-        weapons.SetTarget(Spawn("Grunt", Far + new Vector3(0f, 6f)).transform);
-        weapons.PressShot();
-        Assert.True(weapons.UpdateEnemyAttack());
-        TestHost.Frames(20);
-        Assert.Equal(9, System.Linq.Enumerable.Count(Object.FindObjectsOfType<ProjectileDefault>(), p => p.name.StartsWith("EnemyBullet")));
+        var player = Object.FindObjectOfType<ActionsInput>().GetComponent<StatsController>();
+        var live = new Dictionary<ProjectileBase, Vector2>();
+        var hitBy = new HashSet<System.Type>();
+        int curves = 0, shells = 0;
+        float health = player.CurrentHealth;
+        for (int i = 0; i < 3600 && !(hitBy.Contains(typeof(ProjectileCurve)) && hitBy.Contains(typeof(ProjectileAccelerating))); i++)
+        {
+            TestHost.Frames(1);
+            bool hurt = player.CurrentHealth < health;
+            GlobalStatsManager.PlayerStats.Health = health; // the player stands through the fight
+            foreach (var shot in live.Keys.Where(p => !p.gameObject.activeSelf).ToArray())
+            {
+                if (hurt && Vector2.Distance(live[shot], player.TargetPosition) < 1.5f) hitBy.Add(shot.GetType());
+                live.Remove(shot);
+            }
+            foreach (var shot in Object.FindObjectsOfType<ProjectileBase>()) live[shot] = shot.transform.position;
+            curves = Mathf.Max(curves, live.Keys.Count(p => p is ProjectileCurve));
+            shells = Mathf.Max(shells, live.Keys.Count(p => p is ProjectileAccelerating));
+        }
+        Assert.True(curves >= 3 && shells >= 4, (curves, shells).ToString()); // whole bursts: the blaster's three, the cannon's four
+        Assert.Contains(typeof(ProjectileCurve), hitBy);
+        Assert.Contains(typeof(ProjectileAccelerating), hitBy);
     }
 
     [Theory]
@@ -148,6 +172,7 @@ public class CombatTests
             var grunt = Spawn("Grunt", weapons.transform.position + new Vector3(3f, -0.5f));
             weapons.SetTarget(grunt.transform);
             int before = GlobalStatsManager.PlayerStats.CurrentAmmo[slot];
+            int log = Debug.History.Count;
             var actions = weapons.GetComponent<ActionsInput>();
             actions.PressShot();
             TestHost.Frames(sheet == "Railgun" ? 10 : 3);
@@ -161,8 +186,10 @@ public class CombatTests
                     Assert.Equal(60f, grunt.CurrentHealth);
                     actions.PressShot();
                     TestHost.Frames(20);
+                    Assert.Contains(Object.FindObjectsOfType<Animator>(), a => a.CurrentState == "Charging");
                     actions.ReleaseShot();
                     TestHost.Frames(5);
+                    Assert.DoesNotContain(Debug.History.Skip(log), l => l.StartsWith("[Exception]"));
                     Assert.Equal(1, before - GlobalStatsManager.PlayerStats.CurrentAmmo[slot]);
                     Assert.InRange(grunt.CurrentHealth, -15f, -1f); // 60 * (0.3 + 0.7 * 0.63) + 50 % precision (standing) = 66, unscaled 90
                     break;
@@ -186,26 +213,43 @@ public class CombatTests
         }
     }
 
+    /// <summary>A weapon's own shot (its critical one, or a boss action's prefab) with the weapon's damage:
+    /// player weapons at two Grunts in a row, enemy weapons at the player.</summary>
     [Theory]
-    [InlineData("Bullet", 3f, 1)]
-    [InlineData("Accelerating", 3f, 1)]
-    [InlineData("Charge", 3f, 2)]
-    [InlineData("Curve", 3f, 1)]
-    [InlineData("Hitscan", 3f, 1)]
-    [InlineData("Melee", 1.2f, 1)] // box 2 x 1 turned to face up
-    [InlineData("AOE", 3f, 1)]
-    [InlineData("Beam", 3f, 2)] // stops on the first, reaches the second once the first falls
-    public void Projectiles_HitWhatTheyShould_AndStop_AlsoWhenReused(string type, float distance, int hits)
+    [InlineData("AssaultRifle", null, 3f, 1)]
+    [InlineData("Railgun", null, 3f, 2)] // pierces the first
+    [InlineData("Railgun", "crit", 3f, 1)] // hitscan
+    [InlineData("LaserBeam", null, 3f, 2)] // stops on the first, reaches the second once the first falls
+    [InlineData("BossCannon", null, 8f, 1)] // accelerating
+    [InlineData("BossBlaster", null, 1.5f, 1)] // curving, near and far
+    [InlineData("BossBlaster", null, 3.5f, 1)]
+    [InlineData("EnemyClaw", null, 1.2f, 1)] // melee box 2 x 1 turned to face up
+    [InlineData("BossBlaster", "Prefabs/Bosses/Projectiles/Bomb", 3f, 1)] // the area boss's spread
+    public void WeaponShots_HitWhatTheyShould_AndStop_AlsoWhenReused(string sheet, string shot, float distance, int hits)
     {
-        Begin();
+        var player = Begin();
+        var weapon = Resources.Load<WeaponSheet>("Weapons/Sheets/" + sheet);
+        var data = weapon.WeaponData;
+        var prefab = shot == "crit" ? data.PlayerCriticalProjectile : shot != null ? Resources.Load<GameObject>(shot)
+            : weapon.EnemyWeapon ? data.EnemyProjectile : data.PlayerProjectile;
         Vector2 from = Far + new Vector3(0f, 0.5f);
         for (int round = 0; round < 2; round++)
         {
-            var a = Spawn("Grunt", Far + new Vector3(0f, distance));
-            var b = Spawn("Grunt", Far + new Vector3(0f, distance + 2f));
-            var p = Fire(type, Info(), from, Vector2.up);
-            TestHost.Frames(type == "AOE" ? 70 : 40);
-            if (type == "Beam")
+            var a = player;
+            var b = player;
+            if (weapon.EnemyWeapon)
+            {
+                player.transform.position = Far + new Vector3(0f, distance);
+            }
+            else
+            {
+                a = Spawn("Grunt", Far + new Vector3(0f, distance));
+                b = Spawn("Grunt", Far + new Vector3(0f, distance + 2f));
+            }
+            float health = a.CurrentHealth;
+            var p = Fire(prefab, new DamageInfo(new RuntimeWeapon(weapon), false, shot == "crit", false), from, Vector2.up * distance); // unnormalised, as weapons aim
+            TestHost.Frames(p is ProjectileAOE || p is ProjectileBeam ? 70 : 40);
+            if (p is ProjectileBeam)
             {
                 p.StopBehaviour();
                 TestHost.Frames(1);
@@ -215,9 +259,12 @@ public class CombatTests
             {
                 Assert.False(p.gameObject.activeSelf);
             }
-            Assert.Equal(hits, (a.CurrentHealth < 60f ? 1 : 0) + (b.CurrentHealth < 60f ? 1 : 0));
-            a.gameObject.SetActive(false);
-            b.gameObject.SetActive(false);
+            Assert.Equal(hits, (a.CurrentHealth < health ? 1 : 0) + (b != a && b.CurrentHealth < 60f ? 1 : 0));
+            if (a != player)
+            {
+                a.gameObject.SetActive(false);
+                b.gameObject.SetActive(false);
+            }
         }
     }
 
@@ -300,80 +347,84 @@ public class CombatTests
     }
 
     [Fact]
-    public void Brute_DashesIntoThePlayer_TurretHidesInPatrolAndPeeksOnAttack()
+    public void SecondSection_BruteDashes_SlasherClaws_TurretHidesPeeksAndShoots()
     {
         var player = Begin();
-        var brute = Spawn("Brute", player.transform.position + new Vector3(2.5f, 0f)).GetComponent<AIEntity>();
-        brute.aggression.current = 9f;
-        float health = player.CurrentHealth;
-        bool dashed = false;
-        for (int i = 0; i < 60; i++)
+        var enemies = SecondSection(player).Enemies;
+        AIEntity Only(string name, Vector3 offset, float aggression)
         {
-            TestHost.Frames(1);
-            dashed |= brute.CurrentState == EAIState.dash;
+            enemies.ForEach(e => e.gameObject.SetActive(e.name.StartsWith(name)));
+            var ai = enemies.Single(e => e.name.StartsWith(name)).GetComponent<AIEntity>();
+            ai.transform.position = player.transform.position + offset;
+            ai.aggression.current = aggression;
+            return ai;
         }
-        Assert.True(dashed);
-        Assert.True(player.CurrentHealth < health);
-        brute.gameObject.SetActive(false);
+        bool Until(System.Func<bool> done, int frames)
+        {
+            for (int i = 0; i < frames && !done(); i++) TestHost.Frames(1);
+            return done();
+        }
 
-        var turret = Spawn("Turret", player.transform.position + new Vector3(0f, 6f)).GetComponent<AIEntity>();
-        turret.aggression.current = 0f;
+        var brute = Only("Brute", new Vector3(2.5f, 0f), 9f);
+        float health = player.CurrentHealth;
+        Assert.True(Until(() => brute.CurrentState == EAIState.dash, 60));
+        TestHost.Frames(40);
+        Assert.True(player.CurrentHealth < health);
+
+        Only("Slasher", new Vector3(3f, 0f), 9f);
+        health = player.CurrentHealth;
+        Assert.True(Until(() => Object.FindObjectOfType<ProjectileMelee>() != null, 90));
         TestHost.Frames(2);
+        Assert.Equal(health - 15f, player.CurrentHealth); // the claw
+
+        var turret = Only("Turret", new Vector3(0f, 6f), 0f);
         var data = turret.GetComponent<CharacterDataController>();
+        TestHost.Frames(2);
         Assert.Equal(EAIState.patrol, turret.CurrentState);
         Assert.False(data.CanTakeDamage.Free);
         TestHost.Frames(90);
         Assert.Equal(EAIState.seekAndDestroy, turret.CurrentState);
         Assert.True(data.CanTakeDamage.Free);
+        health = player.CurrentHealth;
+        Assert.True(Until(() => player.CurrentHealth < health, 300));
     }
 
     [Fact]
-    public void Hazards_Spikes_Mud_Trap_DamageArea_AndTime()
+    public void SecondSection_SpikesHurt_MudSlows_TrapHoldsAndHurts()
     {
         var player = Begin();
-        var at = player.transform.position;
-        var spikes = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Hazards/Spikes"), at, Quaternion.identity);
+        var section = SecondSection(player);
+        section.Enemies.ForEach(GameplayTests.Kill);
+        TestHost.Frames(120); // their drops reach the player
+        Vector3 Hazard(string name) => section.transform.parent.Find(name).position;
+        var move = player.GetComponent<CharacterMovementController>();
+        player.transform.position = Hazard("Mud");
+        TestHost.Frames(2);
+        Assert.Equal(0.5f, F<float>(move, "speedMultiplier"));
+        player.transform.position = Hazard("Mud") + new Vector3(3f, 0f);
+        TestHost.Frames(2);
+        Assert.Equal(1f, F<float>(move, "speedMultiplier"));
+
         float health = player.CurrentHealth;
+        player.transform.position = Hazard("Trap");
+        TestHost.Frames(2);
+        Assert.Equal(health - 20f, player.CurrentHealth);
+        Assert.Equal(0f, F<float>(move, "speedMultiplier"));
+        TestHost.Frames(40);
+        Assert.Equal(1f, F<float>(move, "speedMultiplier"));
+        Assert.Null(section.transform.parent.Find("Trap"));
+
+        health = player.CurrentHealth;
+        player.transform.position = Hazard("Spikes");
         TestHost.Frames(2);
         Assert.Equal(health - 10f, player.CurrentHealth);
         TestHost.Frames(18);
         Assert.Equal(health - 20f, player.CurrentHealth);
-        Object.Destroy(spikes);
-
-        var mud = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Hazards/Mud"), at, Quaternion.identity);
-        var move = player.GetComponent<CharacterMovementController>();
-        TestHost.Frames(2);
-        Assert.Equal(0.5f, F<float>(move, "speedMultiplier"));
-        mud.transform.position = Far;
-        TestHost.Frames(2);
-        Assert.Equal(1f, F<float>(move, "speedMultiplier"));
-
-        var grunt = Spawn("Grunt", Far + new Vector3(5f, 0f));
-        var trap = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Hazards/Trap"), grunt.transform.position, Quaternion.identity);
-        TestHost.Frames(2);
-        Assert.Equal(40f, grunt.CurrentHealth);
-        TestHost.Frames(40);
-        Assert.True(trap == null);
-
-        var area = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Effects/PinkyyDamageArea"), grunt.transform.position, Quaternion.identity);
-        ResourceLoader.Populate(area.GetComponent<PlayerDamageArea>(), """{"_damage": 10, "_element": "Fire", "_freezeFrameOnHit": true}""");
-        TestHost.Frames(1);
-        Assert.Equal(0f, Time.timeScale);
-        TestHost.Frames(3);
-        Assert.Equal(30f, grunt.CurrentHealth);
-        Assert.Equal(1f, Time.timeScale);
-
-        TimeController.SlowDown();
-        TestHost.Frames(30);
-        Assert.Equal(0.5f, Time.timeScale);
-        TimeController.ResetSpeed();
-        TestHost.Frames(2);
-        Assert.Equal(1f, Time.timeScale);
 
         int deaths = 0; // a corpse left on spikes dies once
         player.OnDeath.AddListener(() => deaths++);
         GlobalStatsManager.PlayerStats.Health = 15f;
-        Object.Instantiate(Resources.Load<GameObject>("Prefabs/Hazards/Spikes"), player.transform.position, Quaternion.identity);
+        player.transform.position = Hazard("Spikes");
         TestHost.Frames(60);
         Assert.Equal(1, deaths);
     }

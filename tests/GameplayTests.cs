@@ -129,7 +129,7 @@ public class GameplayTests
         Assert.NotNull(Object.FindObjectOfType<PlayerDamageArea>());
         Assert.False(gun.enabled);
         Assert.False(player.CanTakeDamage.Free);
-        Assert.True(enemy.Stats.CurrentHealth < GlobalStatsManager.AllCharacters[0].Health);
+        Assert.True(enemy.Stats.CurrentHealth < enemy.DefaultCharacter.Health);
         TestHost.Frames(20);
         Assert.True(gun.enabled && player.CanTakeDamage.Free);
         Assert.Null(Object.FindObjectOfType<PlayerDamageArea>());

@@ -20,10 +20,10 @@ public class LootTests
     {
         GameplayTests.Start();
         var actors = Actors;
-        Assert.Equal(6, actors.Count);
+        Assert.Equal(7, actors.Count); // five enemies (the second section's turret among them) and two chests
         Assert.All(actors, a => Assert.Equal(actors[0].Currencies, a.Currencies));
-        Assert.InRange(actors[0].Currencies[0], 20 / 6, 29 / 6);
-        Assert.InRange(actors[0].Currencies[1], 30 / 6, 49 / 6);
+        Assert.InRange(actors[0].Currencies[0], 20 / 7, 29 / 7);
+        Assert.InRange(actors[0].Currencies[1], 30 / 7, 49 / 7);
         Assert.Equal(0, actors[0].Currencies[2]);
         var loot = actors.SelectMany(a => a.LootsToDrop).ToList();
         Assert.InRange(Units(loot, "Scrap"), 3, 5);
