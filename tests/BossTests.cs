@@ -27,7 +27,7 @@ public class BossTests
             hit.Stats.TakeDamage(new DamageInfo(Player.Weapons.CurrentWeapon, false, false, false), hit.transform.position, Vector2.up);
     }
 
-    static bool Until(Func<bool> done, int frames = 3000, float dt = 1f / 30f)
+    internal static bool Until(Func<bool> done, int frames = 3000, float dt = 1f / 30f)
     {
         for (int i = 0; i < frames && !done(); i++) TestHost.Frames(1, dt);
         return done();

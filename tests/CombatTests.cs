@@ -359,21 +359,15 @@ public class CombatTests
             ai.aggression.current = aggression;
             return ai;
         }
-        bool Until(System.Func<bool> done, int frames)
-        {
-            for (int i = 0; i < frames && !done(); i++) TestHost.Frames(1);
-            return done();
-        }
-
         var brute = Only("Brute", new Vector3(2.5f, 0f), 9f);
         float health = player.CurrentHealth;
-        Assert.True(Until(() => brute.CurrentState == EAIState.dash, 60));
+        Assert.True(BossTests.Until(() => brute.CurrentState == EAIState.dash, 60));
         TestHost.Frames(40);
         Assert.True(player.CurrentHealth < health);
 
         Only("Slasher", new Vector3(3f, 0f), 9f);
         health = player.CurrentHealth;
-        Assert.True(Until(() => Object.FindObjectOfType<ProjectileMelee>() != null, 90));
+        Assert.True(BossTests.Until(() => Object.FindObjectOfType<ProjectileMelee>() != null, 90));
         TestHost.Frames(2);
         Assert.Equal(health - 15f, player.CurrentHealth); // the claw
 
@@ -386,7 +380,7 @@ public class CombatTests
         Assert.Equal(EAIState.seekAndDestroy, turret.CurrentState);
         Assert.True(data.CanTakeDamage.Free);
         health = player.CurrentHealth;
-        Assert.True(Until(() => player.CurrentHealth < health, 300));
+        Assert.True(BossTests.Until(() => player.CurrentHealth < health, 300));
     }
 
     [Fact]

@@ -277,7 +277,7 @@ public class MenuTests
         Scenes.Stage = 32;
         TestHost.Load("Gameplay", 2);
         Raise(new AllEnemiesDefeated());
-        for (int i = 0; i < 300 && Object.FindObjectOfType<EndgameScreenManager>() == null; i++) TestHost.Frames(1);
+        Assert.True(BossTests.Until(() => Object.FindObjectOfType<EndgameScreenManager>() != null, 300));
         TestHost.Frames(2);
         Click(Object.FindObjectsOfType<Button>().First(b => b.name == "Confirm"));
         Assert.Equal(new[] { true, false, false, true }, GlobalStatsManager.PlayerSave.AreasUnlocked);
