@@ -127,9 +127,9 @@ public class BossWeaponsController : WeaponsController
 
         // Shots fan out 10° apart, centred on the aim direction. For example, 3 shots go at −10°,
         // 0° and +10°.
-        float initialRotation = -((CurrentWeapon.GetStatValue(EWeaponTrait.ShotAmount) - 1) * 10 / 2);
+        float initialRotation = -((_equipedWeapons[_weaponIndex].GetStatValue(EWeaponTrait.ShotAmount) - 1) * 10 / 2);
 
-        for (int i = 0; i < CurrentWeapon.GetStatValue(EWeaponTrait.ShotAmount); i++)
+        for (int i = 0; i < _equipedWeapons[_weaponIndex].GetStatValue(EWeaponTrait.ShotAmount); i++)
         {
             float rotationAngle = initialRotation + (i * 10f);
             Vector2 rotatedShotDirection = BlitzHelpers.Rotate2DVector(shotDirection, rotationAngle);
@@ -140,7 +140,7 @@ public class BossWeaponsController : WeaponsController
             projectile.transform.parent = null;
             projectile.gameObject.SetActive(true);
 
-            DamageInfo damageInfo = new(CurrentWeapon, false, false, false);
+            DamageInfo damageInfo = new(_equipedWeapons[_weaponIndex], false, false, false);
             projectile.StartBehaviour(damageInfo, _customShotOrigins[_weaponIndex].position, rotatedShotDirection);
         }
 

@@ -83,11 +83,38 @@ public class BossTests
         foreach (var x in new[] { -3f, 3f })
             Assert.Contains(first, e => Vector2.Distance(e.transform.position, new Vector2(x, 1)) <= 0.26f);
         Assert.All(first, e => Assert.Null(e.GetComponent<LootDropBehaviour>()));
+        int log = Debug.History.Count;
+        TestHost.Frames(1);
+        GlobalStatsManager.PlayerStats.CurrentAmmo[0] = 0; // any drop would hold ammo
+        var minion = first[0].GetComponent<StatsController>();
+        Assert.True(Until(() => { Hit(minion); return !minion.Alive; }, 100));
+        TestHost.Frames(30);
+        Assert.Empty(Live<DropBehaviour>()); // a minion's death drops nothing
+        Assert.DoesNotContain(Debug.History.Skip(log), l => l.StartsWith("[Exception]"));
 
         Assert.True(Until(() => col.enabled, 1000, 0.1f) && Until(() => !col.enabled, 1000, 0.1f));
         TestHost.Frames(16, 0.1f);
         Assert.Equal(2, Live<AIEntity>().Length);
         Assert.All(first, e => Assert.True(e == null));
+    }
+
+    [Fact]
+    public void ArmoredBossFiresEachVolleyWithTheFanAndDamageOfTheWeaponThatFiresIt()
+    {
+        StartBoss<BossAIController>(0);
+        var damageOf = typeof(ProjectileBase).GetField("_damageInfo", BindingFlags.NonPublic | BindingFlags.Instance);
+        var seen = new System.Collections.Generic.HashSet<DamageInfo>();
+        var volleys = new System.Collections.Generic.List<(Type kind, int shots, EElement element, float damage)>();
+        Assert.True(Until(() =>
+        {
+            // A volley's shots start in one frame, each with its own DamageInfo.
+            var fresh = Live<ProjectileBase>().Where(p => p is ProjectileCurve || p is ProjectileAccelerating)
+                .Select(p => (p, d: (DamageInfo)damageOf.GetValue(p))).Where(x => x.d != null && seen.Add(x.d)).ToList();
+            if (fresh.Count > 0) volleys.Add((fresh[0].p.GetType(), fresh.Count, fresh[0].d.Element, fresh[0].d.Damage));
+            Assert.All(fresh, x => Assert.Equal((fresh[0].p.GetType(), fresh[0].d.Element), (x.p.GetType(), x.d.Element)));
+            return volleys.Select(v => v.kind).Distinct().Count() == 2;
+        }));
+        Assert.All(volleys, v => Assert.Equal(v.kind == typeof(ProjectileCurve) ? (3, EElement.Metal, 12f) : (1, EElement.Fire, 20f), (v.shots, v.element, v.damage)));
     }
 
     [Fact]

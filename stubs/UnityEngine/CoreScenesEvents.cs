@@ -112,6 +112,9 @@ namespace UnityEngine.Events
         public void AddPersistentCall(Object target, string method, object argument) =>
             _persistent.Add(new PersistentCall { Target = target, Method = method, HasArg = true, Arg = argument });
 
+        /// <summary>As in Unity, a call whose target is a destroyed Object is skipped.</summary>
+        internal static bool AllowInvoke(Delegate call) => !(call.Target is Object o) || Object.IsAlive(o);
+
         internal void InvokePersistent(object[] args)
         {
             foreach (var p in _persistent.ToArray()) p.Invoke(args);
@@ -136,7 +139,7 @@ namespace UnityEngine.Events
         public void Invoke()
         {
             InvokePersistent(new object[0]);
-            foreach (var c in _calls.ToArray()) c();
+            foreach (var c in _calls.ToArray()) if (AllowInvoke(c)) c();
         }
     }
 
@@ -150,7 +153,7 @@ namespace UnityEngine.Events
         public void Invoke(T0 arg0)
         {
             InvokePersistent(new object[] { arg0 });
-            foreach (var c in _calls.ToArray()) c(arg0);
+            foreach (var c in _calls.ToArray()) if (AllowInvoke(c)) c(arg0);
         }
     }
 
@@ -164,7 +167,7 @@ namespace UnityEngine.Events
         public void Invoke(T0 arg0, T1 arg1)
         {
             InvokePersistent(new object[] { arg0, arg1 });
-            foreach (var c in _calls.ToArray()) c(arg0, arg1);
+            foreach (var c in _calls.ToArray()) if (AllowInvoke(c)) c(arg0, arg1);
         }
     }
 }
