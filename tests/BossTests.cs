@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -36,6 +37,8 @@ public class BossTests
     static bool PortalOpen => Object.FindObjectOfType<PortalController>() != null;
     static bool Completed(int area) => GlobalStatsManager.PlayerSave.StagesUnlocked[area * 11 + 11];
     static T[] Live<T>() where T : Object => Object.FindObjectsOfType<T>();
+    static DamageInfo DamageOf(ProjectileBase shot) =>
+        (DamageInfo)typeof(ProjectileBase).GetField("_damageInfo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(shot);
 
     [Fact]
     public void ArmoredBossBreaksOnlyInIdleAndFallsToThePlayersShots()
@@ -102,14 +105,13 @@ public class BossTests
     public void ArmoredBossFiresEachVolleyWithTheFanAndDamageOfTheWeaponThatFiresIt()
     {
         StartBoss<BossAIController>(0);
-        var damageOf = typeof(ProjectileBase).GetField("_damageInfo", BindingFlags.NonPublic | BindingFlags.Instance);
-        var seen = new System.Collections.Generic.HashSet<DamageInfo>();
-        var volleys = new System.Collections.Generic.List<(Type kind, int shots, EElement element, float damage)>();
+        var seen = new HashSet<DamageInfo>();
+        var volleys = new List<(Type kind, int shots, EElement element, float damage)>();
         Assert.True(Until(() =>
         {
             // A volley's shots start in one frame, each with its own DamageInfo.
             var fresh = Live<ProjectileBase>().Where(p => p is ProjectileCurve || p is ProjectileAccelerating)
-                .Select(p => (p, d: (DamageInfo)damageOf.GetValue(p))).Where(x => x.d != null && seen.Add(x.d)).ToList();
+                .Select(p => (p, d: DamageOf(p))).Where(x => x.d != null && seen.Add(x.d)).ToList();
             if (fresh.Count > 0) volleys.Add((fresh[0].p.GetType(), fresh.Count, fresh[0].d.Element, fresh[0].d.Damage));
             Assert.All(fresh, x => Assert.Equal((fresh[0].p.GetType(), fresh[0].d.Element), (x.p.GetType(), x.d.Element)));
             return volleys.Select(v => v.kind).Distinct().Count() == 2;
@@ -216,7 +218,7 @@ public class BossTests
 
         Assert.True(Until(() => anim.CurrentState == "SpinEnd"));
         var shot = Live<ProjectileDefault>().First(p => p.gameObject.layer == LayerMask.NameToLayer("RangedProjectiles"));
-        var damage = (DamageInfo)typeof(ProjectileBase).GetField("_damageInfo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(shot);
+        var damage = DamageOf(shot);
         Assert.Equal((EElement.Fire, 20f), (damage.Element, damage.Damage)); // the fire element's cannon
 
         float low = 99, high = -99;
