@@ -43,6 +43,7 @@ public class AIMovementController : MonoBehaviour
     {
         _speed = character.MovementSpeed;
         _stopDistance = character.StopDistance;
+        _navMeshAgent.speed = _speed;
     }
 
     /// <summary>
@@ -98,7 +99,7 @@ public class AIMovementController : MonoBehaviour
     private void OnDrawGizmosSelected()
     {
         Gizmos.color = new Color(1, 0, 0, 0.3f);
-        Gizmos.DrawLine(_transform.position, _targetPosition);
+        Gizmos.DrawLine(transform.position, _targetPosition);
         Gizmos.DrawSphere(_targetPosition, 0.2f);
         Gizmos.color = Color.white;
     }

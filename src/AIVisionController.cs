@@ -59,6 +59,8 @@ public class AIVisionController : MonoBehaviour
 
     private IEnumerator CheckVisionRoutine()
     {       
+        // The first check waits a frame, so a target seen at once finds _visionRoutine assigned.
+        yield return null;
         while (true)
         {
             CheckVision();
@@ -69,7 +71,7 @@ public class AIVisionController : MonoBehaviour
     private void OnDrawGizmosSelected()
     {
         Gizmos.color = Color.yellow;
-        Gizmos.DrawWireSphere(_transform.position, _visionRadius);
+        Gizmos.DrawWireSphere(transform.position, _visionRadius);
         Gizmos.color = Color.white;
     }
 }

@@ -175,9 +175,9 @@ public class BossAIFinalBoss : WeaponsController
                 Debug.DrawRay(targetPoint, Vector3.forward, Color.blue, 1f);
                 Debug.DrawLine(_transform.position, targetPoint, Color.blue, 1f);
             }
+            _lastWalkDirection = chosenDirection;
             break;
         }
-        _lastWalkDirection = chosenDirection;
         targetPoint.z = _transform.position.z;
         
         _navmeshAgent.SetDestination(targetPoint);

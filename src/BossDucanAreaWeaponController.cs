@@ -171,6 +171,10 @@ public class BossDucanAreaWeaponController : WeaponsController
         _bossAnimator.Play(ATTACK_2_START, 0, 0f);
         yield return new WaitForSeconds(action.SpreadAntecipation);
         _bossAnimator.Play(ATTACK_2_SHOT, 0, 0f);
+        if (_playerTransform == null)
+        {
+            _playerTransform = FindObjectOfType<LevelManager>().Player.transform;
+        }
         _spreadShotPoints.Clear();
         _spreadShotPoints.Add(_playerTransform.position);
         for (int i = 0; i < action.ShotCount - 1; i++)

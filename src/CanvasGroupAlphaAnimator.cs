@@ -23,6 +23,9 @@ public class CanvasGroupAlphaAnimator : MonoBehaviour
     public void Show()
     {
         _startHiden = false;
+        if (_animationRoutine != null)
+            StopCoroutine(_animationRoutine);
+        _currentAlpha = 1;
         _canvasGroup.alpha = 1;
     }
 

@@ -90,7 +90,7 @@ public class EndgameScreenManager : MonoBehaviour
         _confirmationButton.onClick.AddListener(() => {
             GoToMenu();
         });
-        if (GlobalStatsManager.SelectedStage.GameMode == EGameMode.boss)
+        if (EndGameSceneManager._playerWon && GlobalStatsManager.SelectedStage.GameMode == EGameMode.boss)
         {
             GlobalStatsManager.UnlockNextArea();
         }

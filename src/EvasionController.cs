@@ -65,7 +65,7 @@ public class EvasionController : MonoBehaviour
 
         // Shooting is blocked and released by this controller as _onEvasion changes state. The
         // semaphore is released when the evasion ends.
-        _evasion.OnEvasionEnd.AddListener(() => _onEvasion.Release(this));
+        _evasion?.OnEvasionEnd.AddListener(() => _onEvasion.Release(this));
 
         _onEvasion.OnFalseState.Register(() => _data.CanShot.Block(this));
         _onEvasion.OnTrueState.Register(() => _data.CanShot.Release(this));

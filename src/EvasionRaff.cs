@@ -95,9 +95,9 @@ public class EvasionRaff : EvasionBase
         while (true)
         {
             time += tickSize;
-            _currenRadius = Mathf.Lerp(0f, _effectRadius, (time) / _evasionAnimationEndTime);
-            // raise effect radius until B effect radius is reached.
-            yield return new WaitForSeconds(tickSize);
+            _currenRadius = Mathf.Lerp(0f, _effectRadius, (time) / (_evasionAnimationEndTime - tickSize));
+            // raise effect radius until B effect radius is reached. Each tick checks before it
+            // waits, so the full radius is checked one tick before the routine is stopped.
             
             foreach (Collider2D c in Physics2D.OverlapCircleAll(_controller.transform.position, _currenRadius,
                 LayerMask.GetMask("RangedProjectiles", "Enemy")))
@@ -120,6 +120,7 @@ public class EvasionRaff : EvasionBase
                     c.GetComponent<ProjectileBase>().StopBehaviour();
                 }
             }
+            yield return new WaitForSeconds(tickSize);
         }
     }
 

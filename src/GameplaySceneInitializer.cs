@@ -168,7 +168,7 @@ public class GameplaySceneInitializer : MonoBehaviour
                                 {
                                     _minX = _navmeshElementPos.x;
                                 }
-                                else if (_navmeshElementPos.x > _maxX)
+                                if (_navmeshElementPos.x > _maxX)
                                 {
                                     _maxX = _navmeshElementPos.x;
                                 }
@@ -176,7 +176,7 @@ public class GameplaySceneInitializer : MonoBehaviour
                                 {
                                     _minY = _navmeshElementPos.y;
                                 }
-                                else if (_navmeshElementPos.y > _maxY)
+                                if (_navmeshElementPos.y > _maxY)
                                 {
                                     _maxY = _navmeshElementPos.y;
                                 }

@@ -49,6 +49,7 @@ public class LevelLootManager : MonoBehaviour
         public void Initialize(GameObject player)
         {
             _player = player;
+            _levelStaticLoot = GlobalStatsManager.SelectedStage.StaticLoot;
             _playerStatsController = _player.GetComponent<StatsController>();
             _playerWeaponsController = _player.GetComponent<WeaponsController>();
 

@@ -53,6 +53,15 @@ public class LootCollectDisplayManager : MonoBehaviour
         ServiceFactory.Instance.Resolve<MessageRouter>().AddHandler<CollectLootMedkit>(OnCollectLootMedkit);
 
     }
+
+    private void OnDestroy()
+    {
+        ServiceFactory.Instance.Resolve<MessageRouter>().RemoveHandler<CollectLootIngredient>(OnCollectLootIngredient);
+        ServiceFactory.Instance.Resolve<MessageRouter>().RemoveHandler<CollectLootCurrency>(OnCollectLootCurrency);
+        ServiceFactory.Instance.Resolve<MessageRouter>().RemoveHandler<CollectLootRecipe>(OnCollectLootRecipe);
+        ServiceFactory.Instance.Resolve<MessageRouter>().RemoveHandler<CollectLootAmmo>(OnCollectLootAmmo);
+        ServiceFactory.Instance.Resolve<MessageRouter>().RemoveHandler<CollectLootMedkit>(OnCollectLootMedkit);
+    }
 	/// <summary>
 	/// Metho that checks if the loot already exist, and increments the amount, or creates a new one
 	/// </summary>

@@ -265,15 +265,15 @@ class LootGroup
             total += drop.Count;
         }
 
-        // Target items per actor, at least 1. Example: 7 items over 3 actors gives 2.33, and a
-        // full share hands out (int)2.
-        float mean = Mathf.Max(1, (float)total / (float)actors.Count);
+        // Target items per actor, at least 1, rounded up so every unit is handed out. Example: 7
+        // items over 3 actors gives 3, so the shares are 3, 3 and 1.
+        float mean = Mathf.Max(1, Mathf.Ceil((float)total / (float)actors.Count));
 
         for (int i = 0; i < currencies.Length; i++)
         {
             _currencies[i] = currencies[i];
             // At least 1 per actor. Example: 2 soft over 3 actors gives 1 each, so the first two
-            // get 1 and the third gets none. 100 over 3 gives 33, leaving 1 unassigned.
+            // get 1 and the third gets none. 100 over 3 gives 33, and the last actor gets 34.
             _currenciesFractions[i] = Mathf.Max(1, (int)(_currencies[i] * percentage / _actors.Count));
         }
 
@@ -289,7 +289,8 @@ class LootGroup
                 if (_currencies[i] > 0)
                 {
 
-                    _actor.SetCurrency(i, _currenciesFractions[i]);
+                    // The last actor takes what is left, so no unit is lost to rounding.
+                    _actor.SetCurrency(i, actorIndex == 1 ? _currencies[i] : _currenciesFractions[i]);
                     _currencies[i] -= _currenciesFractions[i];
 
                 }

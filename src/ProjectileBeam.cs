@@ -93,6 +93,7 @@ public class ProjectileBeam : ProjectileBase
     
     private void OnDestroy()
     {
+        _soundEffectInstance.release();
     }
 
     private void OnDisable()

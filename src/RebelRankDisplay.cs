@@ -19,6 +19,11 @@ public class RebelRankDisplay : MonoBehaviour
         GlobalStatsManager.OnChanceRebelOrCurrencies.AddListener(UpdateCurrencies);
     }
 
+    void OnDestroy()
+    {
+        GlobalStatsManager.OnChanceRebelOrCurrencies.RemoveListener(UpdateCurrencies);
+    }
+
     public void UpdateCurrencies()
     {
         _sCDisplay.text = GlobalStatsManager.PlayerSave.GetCurrencyValue(ECurrencyType.SoftCurrency).ToString();

@@ -16,6 +16,11 @@ public class ScreenShakeController : MonoBehaviour
         _cameraNoise = _virtualCamera.GetCinemachineComponent<CinemachineBasicMultiChannelPerlin>();
     }
 
+    private void OnDestroy()
+    {
+        Frictionless.ServiceFactory.Instance.Resolve<Frictionless.MessageRouter>().RemoveHandler<MessageTypes.OnScreenShake>(AddShake);
+    }
+
     public void AddShake(MessageTypes.OnScreenShake message)
     {
         if (_shakeRoutine != null)

@@ -25,12 +25,12 @@ public class SpikesController : MonoBehaviour
         { 
             StatsController hitStats = hit.Stats;
 
-            if (_enemyArea && hitStats.IsEnemy)
+            if (_enemyArea && hitStats != null && hitStats.IsEnemy)
             {
                 return;
             }
 
-            if (_playerArea && !hitStats.IsEnemy)
+            if (_playerArea && hitStats != null && !hitStats.IsEnemy)
             {
                 return;
             }
@@ -55,12 +55,12 @@ public class SpikesController : MonoBehaviour
         {
             StatsController hitStats = hit.Stats;
 
-            if (_enemyArea && hitStats.IsEnemy)
+            if (_enemyArea && hitStats != null && hitStats.IsEnemy)
             {
                 return;
             }
 
-            if (_playerArea && !hitStats.IsEnemy)
+            if (_playerArea && hitStats != null && !hitStats.IsEnemy)
             {
                 return;
             }

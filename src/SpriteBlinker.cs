@@ -82,6 +82,10 @@ public class SpriteBlinker : MonoBehaviour
         if (_blinkRoutine != null)
         {
             StopCoroutine(_blinkRoutine);
+            foreach (BlinkConfig config in _blinkObjs)
+            {
+                config.renderer.materials[config.materialIndex].SetFloat(config.property, 0f);
+            }
         }
     }
 }

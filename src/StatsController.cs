@@ -410,7 +410,7 @@ public class StatsController : MonoBehaviour
         {
             Vector3 offset = new Vector3(0.5f, 0f);
             
-            if (!_data.Animation.FlipX)
+            if (_data != null && !_data.Animation.FlipX)
             {
                 offset *= -1;
             }

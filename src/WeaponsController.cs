@@ -572,7 +572,7 @@ public class WeaponsController : MonoBehaviour
             _currentChargeShotEffect = EffectsManager.Instance.PlayLoopingEffect(CurrentWeaponData.ChargeShotEffect, shotParameters, EEffectType.loopingAnimation);
             _currentChargeShotEffect.GetComponent<Animator>().Play("Charging");
         }
-        else if((_charging && !_pressingShot) || ((_onlyShotOnValidTargets && !_hasTarget) || (_isEnemy && _currentCharge >= 1f) || (_useWeaponRange && _target != null && BlitzHelpers.GetDistance(_transform.position, _lastValidTargetPosition) > CurrentWeaponSheet.ShootingRange)))
+        else if(_charging && (!_pressingShot || ((_onlyShotOnValidTargets && !_hasTarget) || (_isEnemy && _currentCharge >= 1f) || (_useWeaponRange && _target != null && BlitzHelpers.GetDistance(_transform.position, _lastValidTargetPosition) > CurrentWeaponSheet.ShootingRange))))
         {
             EvaluateCharge();
             _charging = false;

@@ -167,6 +167,19 @@ public class BossTests
     }
 
     [Fact]
+    public void DucanAreaSpreadFindsThePlayerWhenTheFirstSemicircleIsCutShort()
+    {
+        var boss = StartBoss<BossAIDucanArea>(1);
+        var anim = boss.GetComponentInChildren<Animator>();
+        int log = Debug.History.Count;
+        Assert.True(Until(() => { Hit(boss, 40); return anim.CurrentState == "ChangeStage"; }));
+        Assert.Empty(Live<ProjectileDefault>()); // the semicircle never fired
+        Assert.True(Until(() => Live<ProjectileAOE>().Length > 0, 600)); // stage 1 opens with a spread
+        Assert.Contains(Live<ProjectileAOE>(), b => Vector2.Distance(b.transform.position, Player.transform.position) < 0.01f);
+        Assert.DoesNotContain(Debug.History.Skip(log), l => l.StartsWith("[Exception]"));
+    }
+
+    [Fact]
     public void DucanTankChangesStageByLoopsAndHealthThenExplodesIntoTheCutsceneAndPortal()
     {
         var boss = StartBoss<BossAIDucanTank>(2);

@@ -176,6 +176,7 @@ public class CombatTests
             var actions = weapons.GetComponent<ActionsInput>();
             actions.PressShot();
             TestHost.Frames(sheet == "Railgun" ? 10 : 3);
+            var beamSounds = Object.FindObjectsOfType<ProjectileBeam>().Select(b => F<FMOD.Studio.EventInstance>(b, "_soundEffectInstance")).ToList();
             actions.ReleaseShot();
             TestHost.Frames(2);
             int spent = before - GlobalStatsManager.PlayerStats.CurrentAmmo[slot];
@@ -197,6 +198,8 @@ public class CombatTests
                     Assert.InRange(spent, 2, 4);
                     Assert.True(grunt.CurrentHealth < 60f);
                     Assert.Empty(Object.FindObjectsOfType<ProjectileBeam>());
+                    Assert.NotEmpty(beamSounds);
+                    Assert.All(beamSounds, sound => Assert.False(sound.isValid())); // released with its beam
                     break;
                 case "Shotgun": // a fan of five pellets, one ammo each
                     Assert.Equal(5, spent);

@@ -139,14 +139,14 @@ public class GameplayTests
     public void RaffBlastKnocksEnemiesBackAndStopsProjectiles()
     {
         var player = Start(2);
-        var enemy = NearEnemy(player, new Vector3(2.2f, 0));
+        var enemy = NearEnemy(player, new Vector3(2.8f, 0)); // near the blast's 3-unit edge
         var push = Vector2.zero;
         enemy.Stats.OnKnockback.AddListener(v => push = v);
         Shoot(player.transform.position - new Vector3(3f, 0f), Vector2.right);
         var health = player.Stats.CurrentHealth;
         Evade();
         Assert.False(player.CanMove.Free);
-        TestHost.Frames(24, 1f / 60);
+        TestHost.Frames(12);
         Assert.True(push.x > 0f, push.ToString());
         Assert.True(player.CanMove.Free);
         Assert.Equal(health, player.Stats.CurrentHealth);

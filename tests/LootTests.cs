@@ -21,10 +21,11 @@ public class LootTests
         GameplayTests.Start();
         var actors = Actors;
         Assert.Equal(7, actors.Count); // five enemies (the second section's turret among them) and two chests
-        Assert.All(actors, a => Assert.Equal(actors[0].Currencies, a.Currencies));
-        Assert.InRange(actors[0].Currencies[0], 20 / 7, 29 / 7);
-        Assert.InRange(actors[0].Currencies[1], 30 / 7, 49 / 7);
-        Assert.Equal(0, actors[0].Currencies[2]);
+        // even shares, the last actor also taking what they leave: the whole roll is handed out
+        Assert.All(actors, a => Assert.InRange(a.Currencies[0], 20 / 7, 30 / 7 + 6));
+        Assert.InRange(actors.Sum(a => a.Currencies[0]), 20, 30);
+        Assert.InRange(actors.Sum(a => a.Currencies[1]), 30, 50);
+        Assert.All(actors, a => Assert.Equal(0, a.Currencies[2]));
         var loot = actors.SelectMany(a => a.LootsToDrop).ToList();
         Assert.InRange(Units(loot, "Scrap"), 3, 5);
         Assert.InRange(Units(loot, "Circuit"), 0, 2);

@@ -53,13 +53,16 @@ namespace CommandSystem
 
         public void UndoAll()
         {
-            // Reverts newest first until the list is empty.
+            // Reverts the executed commands newest first, dropping every command until the list is
+            // empty.
             while (_commandList.Count > 0)
             {
                 var lastCommand = _commandList.Count - 1;
-                _commandList[lastCommand].Revert();
+                if (lastCommand < _currentCommandIndex)
+                    _commandList[lastCommand].Revert();
                 _commandList.RemoveAt(lastCommand);
             }
+            _currentCommandIndex = 0;
         }
 
         public void Clear()
