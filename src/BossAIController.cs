@@ -96,8 +96,9 @@ public class BossAIController : MonoBehaviour
         ChangeState(EBossState.attack);
 
         _bossAnimator.SetBool("armored", true);
-        // LevelManager is looked up only when the boss dies, and the exit portal opens then.
-        _statsController.OnDeath.AddListener(() => {FindObjectOfType<LevelManager>().ActivatePortalForBossDefeated(); GlobalStatsManager.LevelCompleted();});
+        // LevelManager is looked up only when the boss dies, and the exit portal opens then. A dead
+        // boss stops its state machine.
+        _statsController.OnDeath.AddListener(() => {FindObjectOfType<LevelManager>().ActivatePortalForBossDefeated(); GlobalStatsManager.LevelCompleted(); enabled = false;});
     }
     #endregion
 

@@ -243,14 +243,17 @@ public class BossAIFinalBoss : WeaponsController
         for(int i = 0; i < action.Bounces; i++)
         {
             RaycastHit2D cast;
+            // The player is hit at most once per pass.
+            bool hitPlayer = false;
             while (true)
             {
                 RaycastHit2D enemyCast = Physics2D.CircleCast(_transform.position, _reflectionRadius, moveDirec, _reflectionRaySize, _playerMask);
                 if (enemyCast.collider != null)
                 {
                     HitCollider enemyStats = CollisionSystem.Instance.GetHitCollider(enemyCast.collider);
-                    if (enemyStats != null && enemyStats.Stats.Invulnerable.Free)
+                    if (!hitPlayer && enemyStats != null && enemyStats.Stats.Invulnerable.Free)
                     {
+                        hitPlayer = true;
                         DamageInfo dmgInfo = new DamageInfo(action.Damage, 1f, false, false, 1f, 0, 0, false, _currentElement, action.KnockbackForce);
                         enemyStats.Stats.TakeDamage(dmgInfo, _transform.position, (_transform.position - enemyCast.transform.position));
                     }

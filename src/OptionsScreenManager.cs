@@ -1,6 +1,7 @@
 #region
 
 using System;
+using FMODUnity;
 using Frictionless;
 using K10.Localization;
 using Unity.Entities;
@@ -187,5 +188,11 @@ public class OptionsScreenManager : MonoBehaviour
     private void OnClearData()
     {
         GlobalStatsManager.GenerateNewSaveData();
+        // The new save's volumes reach the buses and the sliders, and earlier changes are no
+        // longer reverted on close.
+        _invoker.Clear();
+        RuntimeManager.GetBus(BlitzConstants.fmodMusicBusAdress).setVolume(GlobalStatsManager.PlayerSave.MusicVolume);
+        RuntimeManager.GetBus(BlitzConstants.fmodSfxBusAdress).setVolume(GlobalStatsManager.PlayerSave.SfxVolume);
+        UpdateDisplay();
     }
 }

@@ -364,6 +364,13 @@ public class WeaponsController : MonoBehaviour
 
     public void EquipWeapon(int index)
     {
+        // A beam belongs to the weapon that cast it, so a swap ends it.
+        if (_castingBeam)
+        {
+            StopBeam();
+            _castingBeam = false;
+        }
+
         if (!_isEnemy)
             GlobalStatsManager.PlayerStats.EquipedWeaponIndex = Mathf.Clamp(index, 0, _equipedWeapons.Count - 1);
         

@@ -69,9 +69,17 @@ public class BossTests
         Assert.True(Until(() => !stats.armorMayTakeDamage) && Until(() => stats.armorMayTakeDamage, 600));
         Player.Weapons.PressShot();
         Assert.True(Until(() => !stats.Alive));
+        Player.Weapons.ReleaseShot();
         TestHost.Frames(1);
         Assert.True(PortalOpen);
         Assert.True(Completed(0));
+        var flying = Live<ProjectileBase>();
+        for (int i = 0; i < 60; i++) // its body lies there 2 s and fires no new volley
+        {
+            TestHost.Frames(1);
+            Assert.Empty(Live<ProjectileBase>().Except(flying));
+            flying = Live<ProjectileBase>();
+        }
     }
 
     [Fact]
@@ -235,7 +243,12 @@ public class BossTests
         Assert.Equal((EElement.Fire, 20f), (damage.Element, damage.Damage)); // the fire element's cannon
 
         float low = 99, high = -99;
+        int dashHits = 0;
+        Player.Stats.Invulnerable.Release("test");
+        Player.Stats.OnTakeDamage.AddListener(_ => dashHits += anim.CurrentState == "MultipleDashLoop" ? 1 : 0);
         Assert.True(Until(() => { low = Mathf.Min(low, boss.transform.position.y); high = Mathf.Max(high, boss.transform.position.y); return anim.CurrentState == "MultipleDashEnd"; }));
+        Player.Stats.Invulnerable.Block("test");
+        Assert.InRange(dashHits, 1, 2); // at most once a pass, over its two passes
         Assert.True(low < -7f && low > -9.5f && high < 9.5f && boss.transform.position.y > low + 3f); // bounced off the walls
 
         Assert.True(Until(() => { Hit(boss, 10); return stats.HealthPercentage < 0.5f; }));

@@ -200,6 +200,12 @@ public class CombatTests
                     Assert.Empty(Object.FindObjectsOfType<ProjectileBeam>());
                     Assert.NotEmpty(beamSounds);
                     Assert.All(beamSounds, sound => Assert.False(sound.isValid())); // released with its beam
+                    actions.PressShot();
+                    TestHost.Frames(3);
+                    F<UnityEngine.UI.Button>(Object.FindObjectOfType<GameUIManager>(), "_swapButton").onClick.Invoke();
+                    actions.ReleaseShot();
+                    TestHost.Frames(3);
+                    Assert.Empty(Object.FindObjectsOfType<ProjectileBeam>()); // a swap ends the beam
                     break;
                 case "Shotgun": // a fan of five pellets, one ammo each
                     Assert.Equal(5, spent);

@@ -177,8 +177,10 @@ public class MenuTests
         FreshMenu();
         GlobalStatsManager.ReceiveCurrency(ECurrencyType.Allegiance, 300);
         var o = OpenOptions();
+        F<Slider>(o, "_musicVolumeSlider").value = 0.5f;
         Click(F<Button>(o, "_clearSaveDataButton"));
         Assert.Equal(0, GlobalStatsManager.PlayerSave.GetCurrencyValue(ECurrencyType.Allegiance));
+        Assert.Equal((1f, 1f, 1f), (Bus("bus:/Music"), F<Slider>(o, "_musicVolumeSlider").value, GlobalStatsManager.PlayerSave.MusicVolume)); // the new save's volume, heard and shown
         Assert.Equal(GlobalStatsManager.GetBasePowerLevel(0), GlobalStatsManager.PowerLevel.Value);
         GlobalStatsManager.ReceiveCurrency(ECurrencyType.Allegiance, 300);
         Assert.Equal(GlobalStatsManager.GetBasePowerLevel(2), GlobalStatsManager.PowerLevel.Value);
