@@ -1,7 +1,6 @@
 #region
 
 using System;
-using FMODUnity;
 using Frictionless;
 using K10.Localization;
 using Unity.Entities;
@@ -191,8 +190,7 @@ public class OptionsScreenManager : MonoBehaviour
         // The new save's volumes reach the buses and the sliders, and earlier changes are no
         // longer reverted on close.
         _invoker.Clear();
-        RuntimeManager.GetBus(BlitzConstants.fmodMusicBusAdress).setVolume(GlobalStatsManager.PlayerSave.MusicVolume);
-        RuntimeManager.GetBus(BlitzConstants.fmodSfxBusAdress).setVolume(GlobalStatsManager.PlayerSave.SfxVolume);
+        SceneInitializerBase.ApplySavedVolumes();
         UpdateDisplay();
     }
 }

@@ -10,9 +10,15 @@ public abstract class SceneInitializerBase : MonoBehaviour
 {
     private void Awake()
     {
+        ApplySavedVolumes();
+        SceneInitializationRoutine();
+    }
+
+    /// <summary>Puts the save's music and sfx volumes on the FMOD buses.</summary>
+    public static void ApplySavedVolumes()
+    {
         RuntimeManager.GetBus(BlitzConstants.fmodMusicBusAdress).setVolume(GlobalStatsManager.PlayerSave.MusicVolume);
         RuntimeManager.GetBus(BlitzConstants.fmodSfxBusAdress).setVolume(GlobalStatsManager.PlayerSave.SfxVolume);
-        SceneInitializationRoutine();
     }
 
     public abstract void SceneInitializationRoutine();
