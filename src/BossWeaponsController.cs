@@ -122,16 +122,16 @@ public class BossWeaponsController : WeaponsController
 
         // The random spread is up to ±45 × (1 − Accuracy) degrees. Accuracy 1 gives no spread, and
         // 0.5 gives up to ±22.5°.
-        float rotationOffset = (UnityEngine.Random.value - 0.5f) * (1 - weaponSheet.Accuracy) * 90;
+        float rotationOffset = (UnityEngine.Random.value - 0.5f) * (1 - weaponSheet.Accuracy) * BlitzConstants.projectileSpreadAngle;
         shotDirection = BlitzHelpers.Rotate2DVector(shotDirection, rotationOffset);
 
         // Shots fan out 10° apart, centred on the aim direction. For example, 3 shots go at −10°,
         // 0° and +10°.
-        float initialRotation = -((_equipedWeapons[_weaponIndex].GetStatValue(EWeaponTrait.ShotAmount) - 1) * 10 / 2);
+        float initialRotation = -((_equipedWeapons[_weaponIndex].GetStatValue(EWeaponTrait.ShotAmount) - 1) * BlitzConstants.projectileSpacingAngle / 2);
 
         for (int i = 0; i < _equipedWeapons[_weaponIndex].GetStatValue(EWeaponTrait.ShotAmount); i++)
         {
-            float rotationAngle = initialRotation + (i * 10f);
+            float rotationAngle = initialRotation + (i * BlitzConstants.projectileSpacingAngle);
             Vector2 rotatedShotDirection = BlitzHelpers.Rotate2DVector(shotDirection, rotationAngle);
 
             GameObject projectileModel = weaponData.EnemyProjectile;

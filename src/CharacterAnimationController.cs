@@ -14,7 +14,7 @@ public class CharacterAnimationController : MonoBehaviour
     private bool isPlayer;
 
     private float TimeSinceLastTarget => Time.time - _lastLookTargetTime;
-    private bool CanLookOtherWay => TimeSinceLastTarget > 1f;
+    private bool CanLookOtherWay => TimeSinceLastTarget > BlitzConstants.timeUntilLookToMovement;
 
     private Transform _lookTarget;
     private Vector3 _lastLookTargetPosition;

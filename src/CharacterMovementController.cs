@@ -159,7 +159,7 @@ public class PushData
     /// <summary>
     /// A push ends once its force, decaying after directForceTime, drops below 0.1.
     /// </summary>
-    public bool Valid => _currentForce.magnitude >= .1f;
+    public bool Valid => _currentForce.magnitude >= BlitzConstants.STOP_PUSH_TOLERANCE;
     public Vector3 CurrentForce => _currentForce;
     public UnityEventVoid OnPushEnd;
 

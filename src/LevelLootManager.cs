@@ -116,7 +116,7 @@ public class LevelLootManager : MonoBehaviour
                 if (Random.value <= ammoDropChance)
                 {
                     // Each successful roll adds a fixed 15 rounds of that weapon's ammo type.
-                    LootAmmo toAdd = new LootAmmo(_playerWeaponsController.EquipedWeapons[i].Sheet.AmmoType, 15);
+                    LootAmmo toAdd = new LootAmmo(_playerWeaponsController.EquipedWeapons[i].Sheet.AmmoType, BlitzConstants.ammoDropAmount);
 
                     lootsToReturn.Add(toAdd);
                 }
@@ -145,9 +145,9 @@ public class LevelLootManager : MonoBehaviour
     {
         List<LootBase> toReturn = new List<LootBase>();
 
-        for(int i = 0; i < 3; i ++)
+        for(int i = 0; i < BlitzConstants.loadoutSize; i ++)
         {
-            LootAmmo toAdd = new LootAmmo(_playerWeaponsController.EquipedWeapons[i].Sheet.AmmoType, 15);
+            LootAmmo toAdd = new LootAmmo(_playerWeaponsController.EquipedWeapons[i].Sheet.AmmoType, BlitzConstants.ammoDropAmount);
             toReturn.Add(toAdd);
         }
 

@@ -86,7 +86,7 @@ public class LootSystem : MonoBehaviour
             // Two drops of 15 ammo per equipped weapon: three weapons give six drops.
             for (int j = 0; j < 2; j++)
             {
-                LootAmmo _ammo = new LootAmmo(_wController.EquipedWeapons[i].Sheet.AmmoType, 15);
+                LootAmmo _ammo = new LootAmmo(_wController.EquipedWeapons[i].Sheet.AmmoType, BlitzConstants.ammoDropAmount);
                 loots.Add(_ammo);
             }
         }
@@ -129,7 +129,7 @@ public class LootSystem : MonoBehaviour
             {
                 int total = actor.Currencies[i];
                 // Chunks of at most 50: 120 becomes 50, 50 and 20.
-                int splitCount = 50;
+                int splitCount = BlitzConstants.lootCurrencySplitValue;
                 while (total > 0)
                 {
                     int _count = 0;

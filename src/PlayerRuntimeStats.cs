@@ -6,9 +6,9 @@ public class PlayerRuntimeStats
     public float MaxHealth;
 
 
-    private int[] _maxAmmo = new int[3];
+    private int[] _maxAmmo = new int[BlitzConstants.loadoutSize];
     public int[] MaxAmmo => _maxAmmo;
-    public int[] CurrentAmmo = new int[3];
+    public int[] CurrentAmmo = new int[BlitzConstants.loadoutSize];
 
     public void SetAmmos(int index, int value)
     {

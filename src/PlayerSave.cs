@@ -106,7 +106,7 @@ public class PlayerSave
             _runtimeWeapons.Add(newRuntimeWeapon);
         }
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < BlitzConstants.loadoutSize; i++)
         {
             _loadout.Add(null);
         }

@@ -73,7 +73,7 @@ public class RuntimeWeapon
 
 		// Rank 3 is the cap. RankUpRecipe is indexed by the current rank, so the sheet needs
 		// entries for ranks 0 to 2.
-		if ( _rank >= 3 )
+		if ( _rank >= BlitzConstants.WeaponMaxRank )
 		{
 			return false;
 		}
@@ -136,9 +136,9 @@ public class RuntimeWeapon
 			stat.SetWeapon( this );
 		}
 
-		if ( _rank > 3 )
+		if ( _rank > BlitzConstants.WeaponMaxRank )
 		{
-			_rank = 3;
+			_rank = BlitzConstants.WeaponMaxRank;
 		}
 
 		// Must follow the rank clamp so stat values are recomputed with the clamped rank.
@@ -223,7 +223,7 @@ public class RuntimeWeapon
 	/// </summary>
 	public int GetStatUpgradeLevel()
 	{
-		for ( int i = 3; i > 0; i-- )
+		for ( int i = BlitzConstants.WeaponMaxRank; i > 0; i-- )
 		{
 			if ( UpgradesMade >= GlobalLootManager.WeaponStatTable.GetMaxTraits( i ) )
 			{
@@ -256,7 +256,7 @@ public class RuntimeWeapon
 	public WeaponSheet Sheet => _sheet;
 	public int Rank => _rank;
 	public WeaponRecipe RankUpRecipe => _sheet.RankUpRecipes[_rank];
-	public bool FullyUpgraded => _rank == 3;
+	public bool FullyUpgraded => _rank == BlitzConstants.WeaponMaxRank;
 	public bool JustCrafted => _justCrafted;
 	public int RecipeCount => _recipeCount;
 	public bool Crafted => _crafted;

@@ -336,7 +336,7 @@ public class StatsController : MonoBehaviour
             OnTakeDamageCritical.Invoke();
         }
 
-        KnockbackRoutine(7.5f * damageInfo.KnockbackForce * _knockbackIntensity *
+        KnockbackRoutine(BlitzConstants.knockbackVelocity * damageInfo.KnockbackForce * _knockbackIntensity *
                          knockbackDirection);
 
         if (_onDamageText)

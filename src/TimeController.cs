@@ -40,7 +40,7 @@ public class TimeController : MonoBehaviour
     {
         Time.timeScale = 0;
         // This must be a realtime wait, because scaled time does not advance at timeScale 0.
-        yield return new WaitForSecondsRealtime(0.01f);
+        yield return new WaitForSecondsRealtime(BlitzConstants.FREEZE_FRAME_TIME);
         Time.timeScale = 1;
     }
 
@@ -58,13 +58,13 @@ public class TimeController : MonoBehaviour
     {
         // Drops by 1 per real second. Going from 1 to 0.5 takes about half a second and is clamped
         // at 0.5.
-        while (Time.timeScale > 0.5f)
+        while (Time.timeScale > BlitzConstants.SLOW_DOWN_MIN_TIMESCALE)
         {
-            Time.timeScale -= 1 * Time.unscaledDeltaTime;
+            Time.timeScale -= BlitzConstants.TIME_TRANSITION_SPEED * Time.unscaledDeltaTime;
             yield return null;
-            if (Time.timeScale < 0.5f)
+            if (Time.timeScale < BlitzConstants.SLOW_DOWN_MIN_TIMESCALE)
             {
-                Time.timeScale = 0.5f;
+                Time.timeScale = BlitzConstants.SLOW_DOWN_MIN_TIMESCALE;
             }
         }
     }

@@ -29,10 +29,10 @@ public class VolumeChangeCommand : ICommand
         switch (audioType)
         {
             case EAudioType.music:
-                _busAdress = "bus:/Music";
+                _busAdress = BlitzConstants.fmodMusicBusAdress;
                 break;
             case EAudioType.sfx:
-                _busAdress = "bus:/Sfx";
+                _busAdress = BlitzConstants.fmodSfxBusAdress;
                 break;
         }
     }

@@ -27,7 +27,7 @@ public class WeaponGraphicsController : MonoBehaviour
 
     private Vector3 TargetPosition => _target.position + Vector3.up * 0.5f;
     private float TimeSinceLastTarget => Time.time - _lastLookTargetTime;
-    private bool CanLookOtherWay => TimeSinceLastTarget > 1f;
+    private bool CanLookOtherWay => TimeSinceLastTarget > BlitzConstants.timeUntilLookToMovement;
     public Transform ShotPoint => _shotPoint;
 
     private void Awake()

@@ -89,7 +89,7 @@ public class WeaponsController : MonoBehaviour
     public List<RuntimeWeapon> EquipedWeapons => _equipedWeapons;
 
     private float TimeSinceLastTarget => Time.time - _lastLookTargetTime;
-    private bool CanLookOtherWay => TimeSinceLastTarget > 1f;
+    private bool CanLookOtherWay => TimeSinceLastTarget > BlitzConstants.timeUntilLookToMovement;
 
     public float CurrentWeaponRange => CurrentWeaponSheet.ShootingRange;
 
@@ -351,7 +351,7 @@ public class WeaponsController : MonoBehaviour
 
     public void SwapWeapon()
     {
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < BlitzConstants.loadoutSize; i++)
         {
             int toEquip = (int)Mathf.Repeat(_currentWeaponIndex + (i+1), _equipedWeapons.Count);
             if (_equipedWeapons[toEquip] != null)
@@ -508,10 +508,10 @@ public class WeaponsController : MonoBehaviour
             direc = _aimDirection;
         }
 
-        float accuracyRandomness = (Random.value - 0.5f) * (1f - CurrentWeaponSheet.Accuracy) * 90;
+        float accuracyRandomness = (Random.value - 0.5f) * (1f - CurrentWeaponSheet.Accuracy) * BlitzConstants.projectileSpreadAngle;
         direc = BlitzHelpers.Rotate2DVector(direc, accuracyRandomness);
 
-        var shot = -((CurrentWeapon.GetStatValue(EWeaponTrait.ShotAmount) - 1) * 10) / 2;
+        var shot = -((CurrentWeapon.GetStatValue(EWeaponTrait.ShotAmount) - 1) * BlitzConstants.projectileSpacingAngle) / 2;
         bool criticalHit = (Random.value <= CurrentWeapon.GetStatValue(EWeaponTrait.CriticalChance));
 
         for (int i = 0; i < CurrentWeapon.GetStatValue(EWeaponTrait.ShotAmount); i++)
@@ -521,7 +521,7 @@ public class WeaponsController : MonoBehaviour
 
             SpendAmmo();
 
-            var thisShot = shot + (i * 10);
+            var thisShot = shot + (i * BlitzConstants.projectileSpacingAngle);
             var shotDirection = BlitzHelpers.Rotate2DVector(direc, thisShot);
 
             GameObject projectileModel = GetCurrentProjectile(criticalHit);
@@ -617,7 +617,7 @@ public class WeaponsController : MonoBehaviour
     {
         if(_currentCharge >= 0.5f)
         {
-            _damageScale = (0.3f + (0.7f * _currentCharge)) * _data.Stats.DamageModifier;
+            _damageScale = (BlitzConstants.chargeMinDamage + (0.7f * _currentCharge)) * _data.Stats.DamageModifier;
             FireChargeShot();
         }
 
@@ -698,15 +698,15 @@ public class WeaponsController : MonoBehaviour
             direc = _aimDirection;
         }
 
-        float accuracyRandomness = (Random.value - 0.5f) * (1f - CurrentWeaponSheet.Accuracy) * 90;
+        float accuracyRandomness = (Random.value - 0.5f) * (1f - CurrentWeaponSheet.Accuracy) * BlitzConstants.projectileSpreadAngle;
         direc = BlitzHelpers.Rotate2DVector(direc, accuracyRandomness);
 
-        var shot = -((CurrentWeapon.GetStatValue(EWeaponTrait.ShotAmount) - 1) * 10) / 2;
+        var shot = -((CurrentWeapon.GetStatValue(EWeaponTrait.ShotAmount) - 1) * BlitzConstants.projectileSpacingAngle) / 2;
         bool criticalHit = (Random.value <= CurrentWeapon.GetStatValue(EWeaponTrait.CriticalChance));
         var projectile = GetCurrentProjectile(criticalHit);
         for (int i = 0; i < CurrentWeapon.GetStatValue(EWeaponTrait.ShotAmount); i++)
         {
-            var thisShot = shot + (i * 10);
+            var thisShot = shot + (i * BlitzConstants.projectileSpacingAngle);
             var shotDirection = BlitzHelpers.Rotate2DVector(direc, thisShot);
 
             ProjectileBase obj = Instantiate(projectile, _customShotOrigin).GetComponent<ProjectileBase>();
@@ -736,13 +736,13 @@ public class WeaponsController : MonoBehaviour
             direc = _aimDirection;
         }
 
-        float accuracyRandomness = (Random.value - 0.5f) * (1f - CurrentWeaponSheet.Accuracy) * 90;
+        float accuracyRandomness = (Random.value - 0.5f) * (1f - CurrentWeaponSheet.Accuracy) * BlitzConstants.projectileSpreadAngle;
         direc = BlitzHelpers.Rotate2DVector(direc, accuracyRandomness);
 
-        var shot = -((CurrentWeapon.GetStatValue(EWeaponTrait.ShotAmount) - 1) * 10) / 2;
+        var shot = -((CurrentWeapon.GetStatValue(EWeaponTrait.ShotAmount) - 1) * BlitzConstants.projectileSpacingAngle) / 2;
         for (int i = 0; i < CurrentWeapon.GetStatValue(EWeaponTrait.ShotAmount); i++)
         {
-            var thisShot = shot + (i * 10);
+            var thisShot = shot + (i * BlitzConstants.projectileSpacingAngle);
             var shotDirection = BlitzHelpers.Rotate2DVector(direc, thisShot);
             _currentBeams[i].Direction = shotDirection;
         }
@@ -768,7 +768,7 @@ public class WeaponsController : MonoBehaviour
     private IEnumerator AttackTellRoutine()
     {
         DisplayTellEffect(true);
-        yield return new WaitForSeconds(1f);
+        yield return new WaitForSeconds(BlitzConstants.enemyTellDuration);
         DisplayTellEffect(false);
 
         if (CurrentWeapon.GetStatValue(EWeaponTrait.BurstSize) > 0)
@@ -788,7 +788,7 @@ public class WeaponsController : MonoBehaviour
         if (_characterMovementController == null)
             return false;
 
-        return _characterMovementController.Velocity.magnitude <= 0.1f;
+        return _characterMovementController.Velocity.magnitude <= BlitzConstants.STOP_SPEED;
     }
 
     private void DisplayTellEffect(bool display)
