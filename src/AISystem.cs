@@ -272,26 +272,26 @@ public class AISystem : ComponentSystem
 
         if(enemy.AI.CurrentModeTime <= 0)
         {
-            Vector2 selectedDir = enemy.transform.position;
+            Vector2 selectedPoint = enemy.transform.position;
 
             int tries = 0;
             for(bool stop = false; !stop && tries < 5; tries++)
             {
-                Vector2 collisionIgnore = BlitzHelpers.FindValidPointOnSiegingArea(target.transform.position, 
+                Vector2 candidatePoint = BlitzHelpers.FindValidPointOnSiegingArea(target.transform.position, 
                                                                                     (enemy.transform.position - target.transform.position),
                                                                                     enemy.AI.Sheet.PatrolPositionAngleArea,
                                                                                     enemy.AI.Sheet.PatrolPositionAngleSpread,
                                                                                     enemy.AI.Sheet.PatrolDistance.GetRandom(),
                                                                                     enemy.AI.LevelMask);
 
-                if(collisionIgnore != Vector2.zero)
+                if(candidatePoint != Vector2.zero)
                 {
                     stop = true;
-                    selectedDir = collisionIgnore;
+                    selectedPoint = candidatePoint;
                 }
             }
             
-            enemy.AI.SetDestination(selectedDir);
+            enemy.AI.SetDestination(selectedPoint);
             SetPatrolChangePositionTime(enemy);
         }
     }

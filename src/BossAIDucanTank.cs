@@ -45,8 +45,8 @@ public class BossAIDucanTank : MonoBehaviour
 	#region Methods
 	private void Start()
 	{
-		var characterController = GetComponent<CharacterDataController>();
-		characterController.LoadCharacter(characterController.DefaultCharacter);
+		var characterData = GetComponent<CharacterDataController>();
+		characterData.LoadCharacter(characterData.DefaultCharacter);
 		_weaponController.OnEndAction.Register(() => NextAction());
 		StartAction();
 	}
@@ -59,7 +59,7 @@ public class BossAIDucanTank : MonoBehaviour
 	public void WaitWipe(BossAIDucanTankProperties action)
 	{
 		_state = EBossTankState.waitEnemyWipe;
-		_weaponController.WaiWipe(action);
+		_weaponController.WaitWipe(action);
 	}
 
 	public void Move(BossAIDucanTankProperties action)

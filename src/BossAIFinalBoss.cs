@@ -322,8 +322,8 @@ public class BossAIFinalBoss : WeaponsController
 
     private void Shot(GameObject shotPrefab, Vector3 direction, RuntimeWeapon weapon, Vector3 shotPoint)
     {
-        GameObject obj = ProjectilesManager.Instance.GetProjectile(shotPrefab);
-        ProjectileBase projectile = obj.GetComponent<ProjectileBase>();
+        GameObject projectileObject = ProjectilesManager.Instance.GetProjectile(shotPrefab);
+        ProjectileBase projectile = projectileObject.GetComponent<ProjectileBase>();
         projectile.onFinishBehaviour.AddListener((go) =>
         {
             ProjectilesManager.Instance.ReleaseProjectile(shotPrefab, go);

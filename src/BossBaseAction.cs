@@ -54,8 +54,8 @@ public class BossBaseAction
             _enemySpawnPoints[i], Quaternion.identity, -1f);
             EffectsManager.Instance.PlayEffect(_enemySpawnFX, parameters, EEffectType.oneShot);
             yield return new WaitForSeconds(0.02f);
-            GameObject obj = GameObject.Instantiate(enemiesSets[_enemySetIndex].EnemyList[i].Prefab, _enemySpawnPoints[i], Quaternion.identity, _transform);
-            _currentSpawnedEnemies.Add(obj.GetComponent<StatsController>());
+            GameObject enemy = GameObject.Instantiate(enemiesSets[_enemySetIndex].EnemyList[i].Prefab, _enemySpawnPoints[i], Quaternion.identity, _transform);
+            _currentSpawnedEnemies.Add(enemy.GetComponent<StatsController>());
             _currentSpawnedEnemies[i].GetComponent<CharacterDataController>().LoadCharacter(_currentSpawnedEnemies[i].GetComponent<CharacterDataController>().DefaultCharacter);
             yield return new WaitForSeconds(0.02f);
         }
@@ -83,8 +83,8 @@ public class BossBaseAction
         {
             Vector2 startPoint = _transform.position;
             startPoint += BlitzHelpers.Rotate2DVector(Vector2.up, angleList[i]) * Random.Range(minDist, maxDist);
-            GameObject obj = GameObject.Instantiate(_chestModel, startPoint, Quaternion.identity);
-            obj.GetComponent<LootDropBehaviour>().SetLoot(_chestLoot);
+            GameObject chest = GameObject.Instantiate(_chestModel, startPoint, Quaternion.identity);
+            chest.GetComponent<LootDropBehaviour>().SetLoot(_chestLoot);
         }
     }
 }

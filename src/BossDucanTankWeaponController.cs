@@ -101,7 +101,7 @@ public class BossDucanTankWeaponController : WeaponsController
         StartRoutine(HideRoutine(action));
     }
 
-    public void WaiWipe(BossAIDucanTankProperties action)
+    public void WaitWipe(BossAIDucanTankProperties action)
     {
         StartRoutine(WaitWipeRoutine(action));
     }

@@ -68,19 +68,19 @@ public class BossTankDeathRoutine : MonoBehaviour
         GetComponent<SpriteRenderer>().enabled = false;
         Instantiate(_lastExplosion, transform.position + _lastExplosionOffset, Quaternion.identity);
         yield return new WaitForSeconds(_deathAnimationTime);
-        Fungus.Flowchart flowchartToReturn = null;
+        Fungus.Flowchart cutsceneFlowchart = null;
         foreach (var item in FindObjectsOfType<CutsceneTrigger>())
         {
             if(item.Trigger == ECutsceneTriggerType.onEnemiesDefeated)
             {
-                flowchartToReturn = item.PlayCustscene();
+                cutsceneFlowchart = item.PlayCutscene();
                 break;
             }
         }
 
-        if(flowchartToReturn != null)
+        if(cutsceneFlowchart != null)
         {
-            flowchartToReturn.OnCustsceneEnd.AddListener(() =>
+            cutsceneFlowchart.OnCustsceneEnd.AddListener(() =>
             {
                 FindObjectOfType<LevelManager>().ActivatePortalForBossDefeated();
             });

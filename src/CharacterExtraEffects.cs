@@ -23,7 +23,7 @@ public class CharacterExtraEffects : MonoBehaviour
     {
         ToggleStepParticle(false);
     }
-    private void OnFinishedCameraTransition(MessageTypes.OnFinishedSectionCameraTransition obj)
+    private void OnFinishedCameraTransition(MessageTypes.OnFinishedSectionCameraTransition message)
     {
         ToggleStepParticle(true);
     }

@@ -10,7 +10,7 @@ public class CurrencySheetCollection : ScriptableObject {
     private static string pathToSaveData = "Assets/[RelicHuntersBlitz]/Data/DataCurrencySheets/";
 
     /// <summary>
-    /// The Ingredients property returns this list itself, not a copy.
+    /// The Currencies property returns this list itself, not a copy.
     /// </summary>
     [SerializeField, ReadOnly]
     private List<CurrencySheet> _currencies = new List<CurrencySheet>();
@@ -21,7 +21,7 @@ public class CurrencySheetCollection : ScriptableObject {
     /// All currencies.
     /// </summary>
     /// <value>The currencies.</value>
-    public List<CurrencySheet> Ingredients {
+    public List<CurrencySheet> Currencies {
         get {
             return _currencies;
         }

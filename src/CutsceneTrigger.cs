@@ -15,7 +15,7 @@ public class CutsceneTrigger : MonoBehaviour
     /// <summary>
     /// Returns the flowchart, whose OnCustsceneEnd is raised when the block ends.
     /// </summary>
-    public Flowchart PlayCustscene()
+    public Flowchart PlayCutscene()
     {
         _flowchart.ExecuteBlock(_blockName);
         return _flowchart;

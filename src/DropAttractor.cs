@@ -117,17 +117,17 @@ public class DropAttractor : MonoBehaviour
         AddObj(collision.gameObject);
     }
 
-    public void AddObj(GameObject gameObject)
+    public void AddObj(GameObject dropObject)
     {
         // Entering the trigger again does not add the drop a second time.
-        if(_attractedObjs.Contains(gameObject))
+        if(_attractedObjs.Contains(dropObject))
         {
             return;
         }
 
-        _attractedObjs.Add(gameObject);
+        _attractedObjs.Add(dropObject);
 
-        DropBehaviour dropBehaviour = gameObject.GetComponent<DropBehaviour>();
+        DropBehaviour dropBehaviour = dropObject.GetComponent<DropBehaviour>();
         _attractedObjsComponents.Add(dropBehaviour);
 
 

@@ -112,7 +112,7 @@ public class EvasionRaff : EvasionBase
 
                 if (hit != null)
                 {
-                    hit.Data.Stats.KnockbackRoutine(
+                    hit.Data.Stats.ApplyKnockback(
                         (hit.transform.position - _controller.transform.position).normalized * _pushForce);
                 }
                 else

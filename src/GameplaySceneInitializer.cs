@@ -56,12 +56,12 @@ public class GameplaySceneInitializer : MonoBehaviour
         OnLevelLoad.Invoke(LoadingManager.NextStage);
         BeginLevel();
 
-        LevelManager _levelManager = FindObjectOfType<LevelManager>();
+        LevelManager levelManager = FindObjectOfType<LevelManager>();
         // Runs after BeginLevel, so in story mode BeginLevel still sees the previously selected
         // stage. Only afterwards is it replaced by the level manager's stage data.
         if(GlobalStatsManager.SelectedStage.GameMode == EGameMode.story)
         {
-            GlobalStatsManager.SelectedStage = _levelManager.StageData;
+            GlobalStatsManager.SelectedStage = levelManager.StageData;
         }
     }
 

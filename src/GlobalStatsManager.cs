@@ -98,7 +98,7 @@ public static class GlobalStatsManager
         if (UnityEngine.Object.FindObjectOfType<SaveOnQuit>() == null)
             new GameObject().AddComponent<SaveOnQuit>();
 
-        OnChanceRebelOrCurrencies = new UnityEventVoid();
+        OnChangeRebelOrCurrencies = new UnityEventVoid();
         _powerLevelBalance = Resources.Load<PowerLevelBalance>("PowerLevelBalance");
         UnityEngine.Random.InitState(DateTime.Now.Hour * 3600 + DateTime.Now.Minute * 60 + DateTime.Now.Second);
 
@@ -200,7 +200,7 @@ public static class GlobalStatsManager
     }
 
 
-    public static UnityEventVoid OnChanceRebelOrCurrencies;
+    public static UnityEventVoid OnChangeRebelOrCurrencies;
 
     public static void CalculatePowerLevel()
     {
@@ -214,7 +214,7 @@ public static class GlobalStatsManager
         _playerSave.OnCurrencyChange.AddListener(CalculatePowerLevel);
 
         CalculatePowerLevel();
-        OnChanceRebelOrCurrencies.Invoke();
+        OnChangeRebelOrCurrencies.Invoke();
     }
 
     #endregion
@@ -226,43 +226,43 @@ public static class GlobalStatsManager
         if (sheet == null)
             return null;
 
-        RuntimeWeapon selectedSheet = null;
+        RuntimeWeapon selectedWeapon = null;
         
-        foreach (RuntimeWeapon runtimeSheet in _playerSave.RuntimeWeapons)
+        foreach (RuntimeWeapon runtimeWeapon in _playerSave.RuntimeWeapons)
         {
-            if (runtimeSheet.Sheet.name == sheet.name)
+            if (runtimeWeapon.Sheet.name == sheet.name)
             {
-                selectedSheet = runtimeSheet;
+                selectedWeapon = runtimeWeapon;
                 break;
             }
         }
 
-        if (selectedSheet == null)
+        if (selectedWeapon == null)
         {
             Debug.LogError("Weapon " + sheet.name + " does not exist");
         }
 
-        return selectedSheet;
+        return selectedWeapon;
     }
 
     public static RuntimeWeapon GetWeapon(string nameId)
     {
-        RuntimeWeapon selectedSheet = null;
-        foreach (RuntimeWeapon runtimeSheet in _playerSave.RuntimeWeapons)
+        RuntimeWeapon selectedWeapon = null;
+        foreach (RuntimeWeapon runtimeWeapon in _playerSave.RuntimeWeapons)
         {
-            if (runtimeSheet.Sheet.name == nameId)
+            if (runtimeWeapon.Sheet.name == nameId)
             {
-                selectedSheet = runtimeSheet;
+                selectedWeapon = runtimeWeapon;
                 break;
             }
         }
 
-        if (selectedSheet == null)
+        if (selectedWeapon == null)
         {
             Debug.LogError("Weapon " + nameId + " does not exist");
         }
 
-        return selectedSheet;
+        return selectedWeapon;
     }
     #endregion
 
@@ -378,13 +378,13 @@ public static class GlobalStatsManager
     public static void ConsumeCurrency(ECurrencyType currencyType, int amount)
     {
         PlayerSave.RemoveCurrency(currencyType, amount);
-        OnChanceRebelOrCurrencies.Invoke();
+        OnChangeRebelOrCurrencies.Invoke();
     }
 
     public static void ReceiveCurrency(ECurrencyType currencyType, int amount)
     {
         PlayerSave.AddCurrency(currencyType, amount);
-        OnChanceRebelOrCurrencies.Invoke();
+        OnChangeRebelOrCurrencies.Invoke();
     }
 
     #endregion

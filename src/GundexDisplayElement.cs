@@ -30,9 +30,9 @@ public class GundexDisplayElement : MonoBehaviour
         GetComponent<Button>().onClick.AddListener(() => _onButtonPressed.Invoke(_myWeapon));
     }
 
-    public void UpdateDisplayData(RuntimeWeapon _weaponSheet)
+    public void UpdateDisplayData(RuntimeWeapon weapon)
     {
-        _myWeapon = _weaponSheet;
+        _myWeapon = weapon;
         UpdateDisplayData();
     }
 

@@ -18,10 +18,10 @@ public class LootIngredient : LootBase
     IngredientSheet _sheet;
     public IngredientSheet Sheet => _sheet;
 
-    public LootIngredient(IngredientSheet ingredientType, int amount)
+    public LootIngredient(IngredientSheet ingredient, int amount)
     {
         _type = ELootType.Ingredient;
-        _sheet = ingredientType;
+        _sheet = ingredient;
         _amount = amount;
         // Rarity is copied from the sheet once. The sprite depends on rarity, not on the specific
         // ingredient. The sheet must not be null.

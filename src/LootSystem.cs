@@ -118,7 +118,7 @@ public class LootSystem : MonoBehaviour
         float maxTime = 0.15f;
 
         // Indexed like actor.Currencies.
-        ECurrencyType[] _typesDict = new ECurrencyType[]
+        ECurrencyType[] currencyTypes = new ECurrencyType[]
         {
             ECurrencyType.Allegiance,ECurrencyType.SoftCurrency,ECurrencyType.HardCurrency
         };
@@ -145,7 +145,7 @@ public class LootSystem : MonoBehaviour
                     }
 
                     DropBehaviour _dropObject = Instantiate(_dropObjectPrefab, actor.transform.position, Quaternion.identity).GetComponent<DropBehaviour>();
-                    _dropObject.SetLootBase(new LootCurrency(_typesDict[i], _count));
+                    _dropObject.SetLootBase(new LootCurrency(currencyTypes[i], _count));
                     _dropObject.StartDrop();
 
                     yield return new WaitForSeconds(Random.Range(minTime, maxTime));

@@ -78,7 +78,7 @@ public class PregameScreenLoadoutManager : MonoBehaviour
         // The grid is a pool that only grows. Elements are created when the list outgrows it and
         // are never destroyed.
         if (_gridElements.Count < validWeapons.Count)
-            InstantiaGridElements(validWeapons);
+            InstantiateGridElements(validWeapons);
 
 
         for (int i = 0; i < validWeapons.Count; i++)
@@ -92,7 +92,7 @@ public class PregameScreenLoadoutManager : MonoBehaviour
     ///     Instantiates the grid elements that are still missing
     /// </summary>
     /// <param name="validWeapons"> Elemenets to be instaitiate</param>
-    private void InstantiaGridElements(List<RuntimeWeapon> validWeapons)
+    private void InstantiateGridElements(List<RuntimeWeapon> validWeapons)
     {
         // With 3 existing elements and 5 weapons, 2 new elements are created.
         var amountMissing = validWeapons.Count - _gridElements.Count;

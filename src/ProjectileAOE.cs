@@ -36,9 +36,9 @@ public class ProjectileAOE : ProjectileBase
         _particleSystem = GetComponentInChildren<ParticleSystem>();
     }
 
-    public override void StartBehaviour(DamageInfo damageInfor, Vector2 origin, Vector2 direction)
+    public override void StartBehaviour(DamageInfo damageInfo, Vector2 origin, Vector2 direction)
     {
-        base.StartBehaviour(damageInfor, origin, direction);
+        base.StartBehaviour(damageInfo, origin, direction);
 
         _startPosition = origin;
         _lastPosition = origin;

@@ -11,9 +11,9 @@ public class ProjectileAccelerating : ProjectileDefault
 
     protected float _timeCount;
 
-    public override void StartBehaviour(DamageInfo damageInfor, Vector2 origin, Vector2 direction)
+    public override void StartBehaviour(DamageInfo damageInfo, Vector2 origin, Vector2 direction)
     {
-        base.StartBehaviour(damageInfor, origin, direction);
+        base.StartBehaviour(damageInfo, origin, direction);
         _timeCount = 0f;
     }
 

@@ -32,9 +32,9 @@ public class ProjectileCurve : ProjectileBase
         _transform = this.transform;
     }
 
-    public override void StartBehaviour(DamageInfo damageInfor, Vector2 origin, Vector2 direction)
+    public override void StartBehaviour(DamageInfo damageInfo, Vector2 origin, Vector2 direction)
     {
-        base.StartBehaviour(damageInfor, origin, direction);
+        base.StartBehaviour(damageInfo, origin, direction);
 
         _transform.right = Direction.normalized;
         _timeCount = 0f;

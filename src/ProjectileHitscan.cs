@@ -21,9 +21,9 @@ public class ProjectileHitscan : ProjectileBase
         _transform = this.transform;
     }
 
-    public override void StartBehaviour(DamageInfo damageInfor, Vector2 origin, Vector2 direction)
+    public override void StartBehaviour(DamageInfo damageInfo, Vector2 origin, Vector2 direction)
     {
-        base.StartBehaviour(damageInfor, origin, direction);
+        base.StartBehaviour(damageInfo, origin, direction);
 
         _startPosition = origin;
 

@@ -25,9 +25,9 @@ public class ProjectileMelee : ProjectileBase
         _particleSystem = GetComponentInChildren<ParticleSystem>();
     }
 
-    public override void StartBehaviour(DamageInfo damageInfor, Vector2 origin, Vector2 direction)
+    public override void StartBehaviour(DamageInfo damageInfo, Vector2 origin, Vector2 direction)
     {
-        base.StartBehaviour(damageInfor, origin, direction);
+        base.StartBehaviour(damageInfo, origin, direction);
 
         // Clearing the list lets the same targets be struck again on the next swing.
         _hitObjects.Clear();

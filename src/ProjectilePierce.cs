@@ -16,9 +16,9 @@ public class ProjectilePierce : ProjectileDefault
     private List<StatsController> _hitObjects;
     private int pierceCount;
     
-    public override void StartBehaviour(DamageInfo damageInfor, Vector2 origin, Vector2 direction)
+    public override void StartBehaviour(DamageInfo damageInfo, Vector2 origin, Vector2 direction)
     {
-        base.StartBehaviour(damageInfor, origin, direction);
+        base.StartBehaviour(damageInfo, origin, direction);
         _hitObjects = new List<StatsController>();
         pierceCount = 0;
     }

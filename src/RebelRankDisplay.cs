@@ -16,12 +16,12 @@ public class RebelRankDisplay : MonoBehaviour
     void Start()
     {
         UpdateCurrencies();
-        GlobalStatsManager.OnChanceRebelOrCurrencies.AddListener(UpdateCurrencies);
+        GlobalStatsManager.OnChangeRebelOrCurrencies.AddListener(UpdateCurrencies);
     }
 
     void OnDestroy()
     {
-        GlobalStatsManager.OnChanceRebelOrCurrencies.RemoveListener(UpdateCurrencies);
+        GlobalStatsManager.OnChangeRebelOrCurrencies.RemoveListener(UpdateCurrencies);
     }
 
     public void UpdateCurrencies()

@@ -238,20 +238,20 @@ public class SectionManager : MonoBehaviour
     private void InitializeChests()
     {
         // Chests with no InteractionBehaviour in their children are left out of the message.
-        List<InteractionBehaviour> _interactables = new List<InteractionBehaviour>();
+        List<InteractionBehaviour> interactables = new List<InteractionBehaviour>();
         for (int i = 0; i < _chests.Count; i++)
         {
-            var chests = _chests[i].GetComponentInChildren<InteractionBehaviour>();
-            if (chests != null)
+            var interactable = _chests[i].GetComponentInChildren<InteractionBehaviour>();
+            if (interactable != null)
             {
-                _interactables.Add(chests);
+                interactables.Add(interactable);
             }
         }
 
         // Raised whenever any chest exists, even if the interactable list is empty.
         if (_chests.Count > 0)
         {
-            ServiceFactory.Instance.Resolve<MessageRouter>().RaiseMessage(new InteractablesInstantiated() { interactionBehaviours = _interactables });
+            ServiceFactory.Instance.Resolve<MessageRouter>().RaiseMessage(new InteractablesInstantiated() { interactionBehaviours = interactables });
         }
     }
     #endregion CHESTS

@@ -336,7 +336,7 @@ public class StatsController : MonoBehaviour
             OnTakeDamageCritical.Invoke();
         }
 
-        KnockbackRoutine(BlitzConstants.knockbackVelocity * damageInfo.KnockbackForce * _knockbackIntensity *
+        ApplyKnockback(BlitzConstants.knockbackVelocity * damageInfo.KnockbackForce * _knockbackIntensity *
                          knockbackDirection);
 
         if (_onDamageText)
@@ -466,7 +466,7 @@ public class StatsController : MonoBehaviour
         return (int)damage;
     }
 
-    public void KnockbackRoutine(Vector2 knockbackDistance)
+    public void ApplyKnockback(Vector2 knockbackDistance)
     {
         if (!_knockbackable)
         {

@@ -14,9 +14,9 @@ public class WeaponAttributesDisplayManager : MonoBehaviour
     private RuntimeWeapon _currentWeapon;
     private bool _displayUpgrade;
 
-    public void UpdateAttributesDisplay(RuntimeWeapon newWeaponSheet, int upgradeIndex)
+    public void UpdateAttributesDisplay(RuntimeWeapon newWeapon, int upgradeIndex)
     {
-        _currentWeapon = newWeaponSheet;
+        _currentWeapon = newWeapon;
         _displayUpgrade = _currentWeapon.Crafted && !_currentWeapon.FullyUpgraded;
 
         UpdateAttributeTexts();

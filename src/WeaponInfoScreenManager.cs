@@ -215,9 +215,9 @@ public class WeaponInfoScreenManager: MonoBehaviour
 				statDisplay.UpdateValue(null);
 			}
 
-            foreach (StatUpgradeButton trait in _statUpgradeButtons)
+            foreach (StatUpgradeButton upgradeButton in _statUpgradeButtons)
             {
-                trait.gameObject.SetActive(false);
+                upgradeButton.gameObject.SetActive(false);
             }
         }
         

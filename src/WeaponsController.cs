@@ -709,15 +709,15 @@ public class WeaponsController : MonoBehaviour
             var thisShot = shot + (i * BlitzConstants.projectileSpacingAngle);
             var shotDirection = BlitzHelpers.Rotate2DVector(direc, thisShot);
 
-            ProjectileBase obj = Instantiate(projectile, _customShotOrigin).GetComponent<ProjectileBase>();
+            ProjectileBase beam = Instantiate(projectile, _customShotOrigin).GetComponent<ProjectileBase>();
 
             DamageInfo damageInfo = new DamageInfo(CurrentWeapon, _precisionShotActive.Value, criticalHit, _precisionShotActive.Value, _damageScale);
 
-            obj.StartBehaviour(damageInfo, _customShotOrigin.position, shotDirection);
+            beam.StartBehaviour(damageInfo, _customShotOrigin.position, shotDirection);
 
-            obj.GetComponent<ProjectileBeam>().onConsumeAmmo.AddListener(SpendAmmo);
+            beam.GetComponent<ProjectileBeam>().onConsumeAmmo.AddListener(SpendAmmo);
 
-            _currentBeams.Add(obj);
+            _currentBeams.Add(beam);
 
             Debug.DrawRay(_customShotOrigin.position, shotDirection, Color.green, CurrentWeapon.GetStatValue(EWeaponTrait.FireRate) * 0.8f);
         }

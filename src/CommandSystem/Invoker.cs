@@ -57,10 +57,10 @@ namespace CommandSystem
             // empty.
             while (_commandList.Count > 0)
             {
-                var lastCommand = _commandList.Count - 1;
-                if (lastCommand < _currentCommandIndex)
-                    _commandList[lastCommand].Revert();
-                _commandList.RemoveAt(lastCommand);
+                var lastIndex = _commandList.Count - 1;
+                if (lastIndex < _currentCommandIndex)
+                    _commandList[lastIndex].Revert();
+                _commandList.RemoveAt(lastIndex);
             }
             _currentCommandIndex = 0;
         }
