@@ -40,7 +40,7 @@ public class AreaInfoPanel : MonoBehaviour
     {
         for (int i = 0; i < count; i++)
         {
-            var go = (GameObject)Instantiate(_ingredientPrototype);
+            var go = Instantiate(_ingredientPrototype);
             go.transform.SetParent(_ingredientPrototype.transform.parent);
             go.transform.localPosition = Vector3.zero;
             go.transform.localScale = Vector3.one;

@@ -31,9 +31,7 @@ public class DynamicVirtualAnalogStick : MonoBehaviour
 
         GetClosestTouch();
 
-        Vector2 position = _touchIndex == -1 ? (Vector2)Input.mousePosition : Input.touches[_touchIndex].position;
-
-        _touchStartPosition = position;
+        _touchStartPosition = _touchIndex == -1 ? (Vector2)Input.mousePosition : Input.touches[_touchIndex].position;
 
         _stickBackground.anchoredPosition = GetRectPosition(_touchStartPosition);
         _stick.anchoredPosition = _stickBackground.anchoredPosition;
@@ -100,9 +98,7 @@ public class DynamicVirtualAnalogStick : MonoBehaviour
 
         GetClosestTouch();
 
-        Vector2 position = _touchIndex == -1 ? (Vector2)Input.mousePosition : Input.touches[_touchIndex].position;
-
-        _touchCurrentPosition = position;
+        _touchCurrentPosition = _touchIndex == -1 ? (Vector2)Input.mousePosition : Input.touches[_touchIndex].position;
 
         // Calculate direction
 

@@ -257,11 +257,10 @@ public class PregameScreenManager : MonoBehaviour
                 continue;
             // Every ingredient is listed with amount 1, so the panel shows what can drop, not how
             // much.
-            int x = 1;
             var ingredientValue = new IngredientValue
             {
                 Ingredient = current,
-                Amount = x
+                Amount = 1
             };
             _ingredients.Add(ingredientValue);
         }

@@ -43,7 +43,6 @@ public class ProjectileAOE : ProjectileBase
         _startPosition = origin;
         _lastPosition = origin;
 
-        _transform.localScale = _transform.localScale;
 
         _started = true;
 

@@ -47,7 +47,6 @@ public class ProjectileDefault : ProjectileBase
         _rigidbody.velocity = Direction.normalized * (_speed) * (_damageInfo.Enhanced ? 2 : 1);
         _transform.right = _rigidbody.velocity;
 
-        _transform.localScale = _transform.localScale;
 
         _started = true;
     }

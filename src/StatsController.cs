@@ -217,14 +217,14 @@ public class StatsController : MonoBehaviour
         float effectiveDamage = damage;
         if (!notBoss)
         {
-            OnTakeEnergyDamage.Invoke((float)effectiveDamage / _health.CurrentHealth());
+            OnTakeEnergyDamage.Invoke(effectiveDamage / _health.CurrentHealth());
         }
         // Hack para boss
         if (!notBoss && armorMayTakeDamage && !bossVulnerable)
         {
             _currentArmor -= effectiveDamage;
             _currentArmor = Math.Max(_currentArmor, 0);
-            OnTakeArmorDamage.Invoke((float)effectiveDamage / _armor);
+            OnTakeArmorDamage.Invoke(effectiveDamage / _armor);
         }
         else if (notBoss || bossVulnerable)
         {
@@ -300,14 +300,14 @@ public class StatsController : MonoBehaviour
         
         if (!notBoss)
         {
-            OnTakeEnergyDamage.Invoke((float)damage / _health.CurrentHealth());
+            OnTakeEnergyDamage.Invoke(damage / _health.CurrentHealth());
         }
         // Hack para boss
         if (!notBoss && armorMayTakeDamage && !bossVulnerable)
         {
             _currentArmor -= damage;
             _currentArmor = Math.Max(_currentArmor, 0);
-            OnTakeArmorDamage.Invoke((float)damage / _armor);
+            OnTakeArmorDamage.Invoke(damage / _armor);
         }
         else if (notBoss || bossVulnerable)
         {

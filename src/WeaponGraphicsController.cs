@@ -133,7 +133,7 @@ public class WeaponGraphicsController : MonoBehaviour
 
             float angle360 = BlitzHelpers.Angle360(Vector2.up, _pivot.right) / 360f;
 
-            _spriteRenderer.flipY = angle360 < 0.50f ? true : false;
+            _spriteRenderer.flipY = angle360 < 0.50f;
         }
     }
 

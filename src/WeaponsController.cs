@@ -306,8 +306,7 @@ public class WeaponsController : MonoBehaviour
 
         if (target != null)
         {
-            var stats = target.GetComponent<StatsController>();
-            _target = stats;
+            _target = target.GetComponent<StatsController>();
             _onSetTarget.Invoke(target);
 
             SetPrecisionShotAim(_precisionShotActive.Value);
