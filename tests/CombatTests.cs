@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-/// <summary>Combat jobs in the Gameplay scene the host builds: shooting, projectiles, damage, enemies, hazards.</summary>
+/// <summary>Combat in the Gameplay scene the host builds: shooting, projectiles, damage, enemies, hazards.</summary>
 public class CombatTests
 {
     static readonly Vector3 Far = new Vector3(30f, -20f, 0f);

@@ -39,7 +39,7 @@ public class GundexTests
         TestHost.Frames(1);
     }
 
-    /// <summary>A new save holding what the job needs, the MainMenu scene, and the gundex opened from the main screen.</summary>
+    /// <summary>A new save holding the crafting materials asked for, the MainMenu scene, and the gundex opened from the main screen.</summary>
     private static void Start(int scrap = 0, int circuits = 0, int soft = 0, int railgunRecipes = 0, int fireCores = 0)
     {
         GlobalStatsManager.GenerateNewSaveData();
