@@ -23,7 +23,7 @@ public class ParticleBlinker : MonoBehaviour
             StopCoroutine(_blinkRoutine);
         }
 
-        _blinkRoutine = StartCoroutine(BlinkRoutine(looping == 0 ? false : true));
+        _blinkRoutine = StartCoroutine(BlinkRoutine(looping != 0));
     }
 
     private System.Collections.IEnumerator BlinkRoutine(bool looping)
@@ -42,7 +42,7 @@ public class ParticleBlinker : MonoBehaviour
 
         yield return new WaitForSeconds(_blinkInterval);
 
-        if(looping == true)
+        if(looping)
         {
             _blinkRoutine = StartCoroutine(BlinkRoutine(true));
         }

@@ -42,7 +42,7 @@ public class SpriteBlinker : MonoBehaviour
             StopCoroutine(_blinkRoutine);
         }
 
-        _blinkRoutine = StartCoroutine(BlinkRoutine(looping == 0 ? false : true));
+        _blinkRoutine = StartCoroutine(BlinkRoutine(looping != 0));
     }
 
     private IEnumerator BlinkRoutine(bool looping)
@@ -61,7 +61,7 @@ public class SpriteBlinker : MonoBehaviour
 
         yield return new WaitForSeconds(_blinkInterval);
 
-        if(looping == true)
+        if(looping)
         {
             _blinkRoutine = StartCoroutine(BlinkRoutine(true));
         }
